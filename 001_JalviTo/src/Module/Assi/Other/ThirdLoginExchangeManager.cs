@@ -1,0 +1,42 @@
+using JalviTo.Module.Assi.Controls;
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace JalviTo.Module.Assi.Other
+{
+    /// <summary>
+    /// ComVisible lets an instance serve as ObjectForScripting, so page script can call notify.
+    /// </summary>
+    [ComVisible(true)]
+    public class ThirdLoginExchangeManager
+    {
+        private WebbrowserForm wf;
+        
+        public ThirdLoginExchangeManager()
+        {
+        }
+
+        public void notify(string message)
+        {
+            OnScriptNotify(message);
+              
+        }
+
+        /// <summary>
+        /// Any message containing "success" reports success and closes the browser. Any other
+        /// message reports failure.
+        /// </summary>
+        void OnScriptNotify(string message)
+        {
+            if (message.Contains("success"))
+            {
+                wf.OnThirdLoginResult(true);
+                wf.CloseWebbrowser();
+            }
+            else
+                wf.OnThirdLoginResult(false);   
+        }
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace DallaRex.Result
+{
+    public class AdvertResult
+    {
+        public int height { get; set; }
+    }
+}
