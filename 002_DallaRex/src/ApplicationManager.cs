@@ -4,6 +4,7 @@ using DallaRex.Service;
 using DallaRex.UI;
 using DallaRex.Utils;
 using DallaRex.Xml;
+using JalviTo.Module.Assi.Other;
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;

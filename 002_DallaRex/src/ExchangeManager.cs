@@ -2,7 +2,6 @@ using DallaRex.Interface;
 using DallaRex.UI;
 using DallaRex.Utils;
 using Newtonsoft.Json.Linq;
-using Windows.Networking.Sockets;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;

@@ -1,10 +1,7 @@
-using DarkGameSdk.Service;
-using DallaRex.Channel;
 using DallaRex.Interface;
 using DallaRex.UI;
 using DallaRex.Utils;
 using DallaRex.Xml;
-using MiracleLib;
 using Newtonsoft.Json;
 using System;
 using System.Data;

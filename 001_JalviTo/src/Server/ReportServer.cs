@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using JalviTo.Utils;
+using DallaRex.Result;
 
 namespace JalviTo.Server
 {
@@ -18,7 +19,7 @@ namespace JalviTo.Server
         internal static MicrosoftPurchaseOrderInfo GetOrderInfo(string data)
         {
             StoreNavigationCommand command = GetCommand(data);
-            string htmlData = HttpUtil.GetPage(GetStoreUri(command).AbsoluteUri);
+            string htmlData = DallaRex.Utils.PageHelper.GetPage(GetStoreUri(command).AbsoluteUri);
             if (string.IsNullOrEmpty(htmlData))
                 return null;
 
@@ -88,12 +89,12 @@ namespace JalviTo.Server
         internal static void MSPurchaseSendReport(MicrosoftPurchaseOrderInfo orderInfo)
         {
             string url = orderInfo.createUrl();
-            if (Class1.isNeedDebug)
+            if (JalviTo.Module.PayModule.isNeedDebug)
             {
                 MessageBox.Show(url);
             }
-            string data = HttpUtil.GetPage(url);
-            if (Class1.isNeedDebug)
+            string data = DallaRex.Utils.PageHelper.GetPage(url);
+            if (JalviTo.Module.PayModule.isNeedDebug)
             {
                 MessageBox.Show(data);
             }
@@ -105,7 +106,7 @@ namespace JalviTo.Server
         /// <param name="orderInfo"></param>
         internal static void MSPaymentCanle(MicrosoftPurchaseOrderInfo orderInfo)
         {
-            string data = HttpUtil.GetPage(orderInfo.returnUrl);
+            string data = DallaRex.Utils.PageHelper.GetPage(orderInfo.returnUrl);
         }
 
         /// <summary>
@@ -122,7 +123,7 @@ namespace JalviTo.Server
 
                 storeCommand.PaymentCountry = GetPaymentCountry(storeCommand.Token, storeCommand.DigitalGoodsKey);
 
-                Uri storeUri = new Uri(string.Format("https://api.store-backend.example/store/{0}", storeCommand.Token));
+                Uri storeUri = new Uri(string.Format((System.Configuration.ConfigurationManager.AppSettings["StoreBackendHost"] ?? "https://api.store-backend.example") + "/store/{0}", storeCommand.Token));
 
                 StringBuilder sb = new StringBuilder(storeUri.OriginalString);
                 if (storeUri.Query.Length > 1)
@@ -167,7 +168,7 @@ namespace JalviTo.Server
         }
         internal static string GetPaymentCountry(string token, string goodsKey)
         {
-            string responseData = HttpUtil.GetPage(string.Format("https://api.store-backend.example/store/getGoodsPay/{0}?goodskey={1}", token, goodsKey));
+            string responseData = DallaRex.Utils.PageHelper.GetPage(string.Format((System.Configuration.ConfigurationManager.AppSettings["StoreBackendHost"] ?? "https://api.store-backend.example") + "/store/getGoodsPay/{0}?goodskey={1}", token, goodsKey));
             if (!string.IsNullOrEmpty(responseData))
             {
                 XmlDocument xmlDoc = new XmlDocument();

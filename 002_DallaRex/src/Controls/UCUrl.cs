@@ -59,7 +59,7 @@ namespace DallaRex.Controls
 
         private System.Windows.Forms.Label lblSkipEng;
 
-        private ExtendedWebBrowser webBrowser;
+        private JalviTo.Module.Assi.Controls.ExtendedWebBrowser webBrowser;
 
         /// <summary>
         /// 构造函数
@@ -492,7 +492,7 @@ namespace DallaRex.Controls
             this.lblSkipEng = new System.Windows.Forms.Label();
             this.lblSkipChina = new System.Windows.Forms.Label();
             this.lblCountDown = new System.Windows.Forms.Label();
-            this.webBrowser = new DallaRex.Controls.ExtendedWebBrowser();
+            this.webBrowser = new JalviTo.Module.Assi.Controls.ExtendedWebBrowser();
             ((System.ComponentModel.ISupportInitialize)(this.picClose)).BeginInit();
             this.panel.SuspendLayout();
             this.SuspendLayout();

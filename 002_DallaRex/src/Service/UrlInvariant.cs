@@ -2,7 +2,7 @@ namespace DallaRex.Service
 {
     class UrlInvariant
     {
-        private static string Host = "https://api.game-platform.example";
+        private static string Host = System.Configuration.ConfigurationManager.AppSettings["GamePlatformHost"] ?? "https://api.game-platform.example";
 
 		internal static string InitUrl
 		{

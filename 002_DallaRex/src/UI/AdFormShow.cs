@@ -1,4 +1,5 @@
 using DallaRex.Utils;
+using JalviTo.Module.Assi.Other;
 using System;
 using System.Diagnostics;
 using System.Drawing;

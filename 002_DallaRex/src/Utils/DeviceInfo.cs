@@ -9,9 +9,7 @@ using Windows.Foundation.Metadata;
 using Windows.Networking.PushNotifications;
 using Windows.Storage.Streams;
 using Windows.System.Profile;
-using Windows.UI.Core;
 using Windows.Services.Store;
-using Windows.ApplicationModel.Core;
 using Windows.Data.Json;
 
 namespace DallaRex.Utils

@@ -31,7 +31,7 @@ namespace DallaRex.Xml
                 ApplicationManager.PlayerLevel = int.Parse(root.SelectSingleNode("PlayerLevel").InnerText);
                 ApplicationManager.Bubble = int.Parse(root.SelectSingleNode("Config/Community/Open").InnerText);
                 ApplicationManager.AntiAddition = int.Parse(root.SelectSingleNode("Config/AntiAddiction/Open").InnerText);
-                ApplicationManager.AntiAddictionCloseGame = int.Parse(root.SelectSingleNode("Config/AntiAddiction/CloseGame").InnerText);
+                ApplicationManager.AntiAdditionCloseGame = int.Parse(root.SelectSingleNode("Config/AntiAddiction/CloseGame").InnerText);
                 ApplicationManager.StoreUri = root.SelectSingleNode("Payment").Attributes.GetNamedItem("Url").InnerText;
 
                 result.IsComplete = 1;

@@ -8,8 +8,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Net;
 
-using Windows.ApplicationModel.Core;
-using Windows.UI.Core;
 using Windows.Foundation;
 using Windows.System;
 using Windows.ApplicationModel.Store;
@@ -231,7 +229,7 @@ namespace JalviTo.Module.Assi.Controls
         private async void btnTest_Click_1(object sender, EventArgs e)
         {
 
-            UIModule.Instance.ShowRatingReview();
+            DallaRex.ApplicationManager.ShowRatingReview();
 
 
         }

@@ -6,13 +6,10 @@ using Windows.ApplicationModel;
 using Windows.ApplicationModel.Store;
 using Windows.Data.Json;
 using Windows.Foundation.Metadata;
-using Windows.Graphics.Display;
 using Windows.Security.ExchangeActiveSyncProvisioning;
 using Windows.Services.Store;
 using Windows.Storage.Streams;
 using Windows.System.Profile;
-using Windows.UI.Core.Preview;
-using Windows.UI.ViewManagement;
 
 namespace JalviTo.Module.Assi.Other
 {

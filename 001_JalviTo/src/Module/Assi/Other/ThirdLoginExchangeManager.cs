@@ -11,10 +11,11 @@ namespace JalviTo.Module.Assi.Other
     [ComVisible(true)]
     public class ThirdLoginExchangeManager
     {
-        private WebbrowserForm wf;
+        private DallaRex.UI.FrmThirdLogin wf;
         
-        public ThirdLoginExchangeManager()
+        public ThirdLoginExchangeManager(DallaRex.UI.FrmThirdLogin wf = null)
         {
+            this.wf = wf;
         }
 
         public void notify(string message)

@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class FormBaduAd : System.Windows.Forms.Form { public FormBaduAd(string url) { }  } }

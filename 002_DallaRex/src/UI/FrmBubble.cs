@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class FrmBubble : System.Windows.Forms.Form { public FrmBubble() { }  } }

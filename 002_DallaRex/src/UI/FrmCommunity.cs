@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class FrmCommunity : System.Windows.Forms.Form { public FrmCommunity(string url) { }  } }

@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class FrmRegistry : System.Windows.Forms.Form { public FrmRegistry() { }  } }

@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class ucBubble : System.Windows.Forms.UserControl { } }

@@ -1,0 +1,2 @@
+// PLACEHOLDER
+namespace DallaRex.UI { public class ucBubble1 : System.Windows.Forms.UserControl { } }

@@ -1,0 +1,103 @@
+using DallaRex;
+using Microsoft.Win32;
+using Stubs.Server;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+namespace DallaRex.Tests
+{
+    /// <summary>
+    /// What the tests share: the server stand-in on loopback (the port App.config names), the
+    /// Internet Explorer version value a Windows machine has, and the SDK set up once.
+    /// </summary>
+    public static class Platform
+    {
+        public const string AppKey = "test-app-key";
+
+        static Platform()
+        {
+            Directory.CreateDirectory(Environment.GetEnvironmentVariable("systemdrive") ?? Path.GetTempPath());
+            using (RegistryKey ie = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer"))
+            {
+                ie.SetValue("svcVersion", "11.0.19041.1");
+            }
+            PlatformServer.Start(18765);
+        }
+
+        public static void Start()
+        {
+        }
+
+        private static readonly SemaphoreSlim setup = new SemaphoreSlim(1);
+
+        /// <summary>Sets the SDK up with the app key once, as a game does at start.</summary>
+        public static async Task SetupAsync()
+        {
+            Start();
+            await setup.WaitAsync();
+            try
+            {
+                if (string.IsNullOrEmpty(ApplicationManager.Token))
+                {
+                    await ApplicationManager.SetupAsync(AppKey);
+                    await Until(() => !string.IsNullOrEmpty(ApplicationManager.Token));
+                }
+            }
+            finally
+            {
+                setup.Release();
+            }
+        }
+
+        /// <summary>Waits, without blocking a UI thread's messages, until the condition holds.</summary>
+        public static async Task Until(Func<bool> condition, int timeoutMs = 20000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > timeoutMs)
+                {
+                    throw new TimeoutException("condition not met");
+                }
+                await Task.Delay(20);
+            }
+        }
+
+        /// <summary>
+        /// Runs a test body on a UI thread (STA, WinForms synchronization context) and pumps its
+        /// messages until the body completes, as a game's UI thread would.
+        /// </summary>
+        public static void OnUiThread(Func<Task> body, int timeoutMs = 60000)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                Task task = body();
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!task.IsCompleted && watch.ElapsedMilliseconds < timeoutMs)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(5);
+                }
+                error = task.IsCompleted ? task.Exception?.GetBaseException() : new TimeoutException("UI test body did not complete");
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    form.Dispose();
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                throw new Exception(error.Message, error);
+            }
+        }
+    }
+}
