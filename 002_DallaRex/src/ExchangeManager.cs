@@ -18,7 +18,7 @@ namespace DallaRex
     {
         public object Newtonsoft { get; private set; }
 
-        public async void OpenMgStore(string message)
+        public void OpenMgStore(string message)
         {
             // The message must be valid JSON. Every field is optional and missing fields stay
             // null, or 0 for playerLevel.

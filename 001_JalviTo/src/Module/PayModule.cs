@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace JalviTo.Module
 {
-    class PayModule
+    public class PayModule
     {
         public static IMSPayListener msPayListener = null;
 

@@ -23,7 +23,16 @@ namespace DallaRex.Interface
             ApplicationManager.Version = deviceInfo.SDKVersion;
             ApplicationManager.MsAppId = deviceInfo.Msappid;
 
-            ConfirmResult result = await InitService.InitializeAsync(appKey, deviceInfo);
+            ConfirmResult result = new ConfirmResult();
+            try
+            {
+                result = await InitService.InitializeAsync(appKey, deviceInfo);
+            }
+            catch (Exception ex)
+            {
+                // An unreachable server or an unreadable answer is reported as a failed init.
+                ErrorLog.ErrorInfo(ex, "InitializeAsync");
+            }
             bool isCompleted = result.IsComplete == 1;
             ApplicationManager.FireInitCompleteEvents(new InitResult
             {

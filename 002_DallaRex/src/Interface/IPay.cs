@@ -4,9 +4,9 @@ using System.Threading.Tasks;
 
 namespace DallaRex.Interface
 {
-    static class IPay
+    public static class IPay
     {
-        internal static Task<AssetsList> UseAssetsAsync()
+        public static Task<AssetsList> UseAssetsAsync()
         {
             return PayService.Assets();
         }
@@ -14,7 +14,7 @@ namespace DallaRex.Interface
         /// <summary>
         /// Consumes one asset; true when the server accepted it.
         /// </summary>
-        internal static async Task<bool> AssetIdAsync(string id)
+        public static async Task<bool> AssetIdAsync(string id)
         {
             return (await PayService.AssetId(id)).IsComplete == 1;
         }

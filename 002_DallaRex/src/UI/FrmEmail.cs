@@ -370,7 +370,9 @@ namespace DallaRex.UI
 
 		private void ThreadFunction()
 		{
-			if (panelNotice.InvokeRequired)
+			// A closed form has no handle: as on Windows, where InvokeRequired is then false,
+			// the work runs here (Mono answers true and Invoke would throw on this thread).
+			if (panelNotice.InvokeRequired && panelNotice.IsHandleCreated)
 			{
 				FlushClient method = ThreadFunction;
 				Invoke(method);
@@ -491,7 +493,7 @@ namespace DallaRex.UI
 
 		private void CountdownFunction()
 		{
-			if (btnCode.InvokeRequired)
+			if (btnCode.InvokeRequired && btnCode.IsHandleCreated)
 			{
 				Countdown method = CountdownFunction;
 				Invoke(method);

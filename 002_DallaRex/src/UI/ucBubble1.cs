@@ -1,2 +1,9 @@
-// PLACEHOLDER
-namespace DallaRex.UI { public class ucBubble1 : System.Windows.Forms.UserControl { } }
+namespace DallaRex.UI
+{
+    /// <summary>
+    /// The community bubble placed on a game form (ShowBubble).
+    /// </summary>
+    public class ucBubble1 : ucBubble
+    {
+    }
+}
