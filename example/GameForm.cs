@@ -70,8 +70,8 @@ namespace Example
             });
             Add("Device ids", () => Log("cid: " + ApplicationManager.GetCid() + " advertising id: " + ApplicationManager.GetAdvertisingId()
                 + " device: " + new DeviceInfoSDK().getDeviceInfoStruct().ToJson()));
-            Add("Ad place", () => AdvertManager.OpenAdvert(new AdvertClientInfo { advertplaceKey = "image", width = 300, height = 200, parentWidth = Width, parentHeight = Height }, this));
-            Add("Exit ad", () => Log("exit ad: " + AdvertManager.GetExitAdvert("image")));
+            Add("Ad place", () => AdvertManager.ShowAdvert(this, new AdvertClientInfo { advertplaceKey = "image", parentWidth = ClientSize.Width, parentHeight = ClientSize.Height }));
+            Add("Exit ad", async () => Log("exit ad: " + await AdvertManager.GetExitAdvertUrl("image")));
             Add("JalviTo browser", () =>
             {
                 frmMain browser = new frmMain();

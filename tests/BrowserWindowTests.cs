@@ -27,7 +27,9 @@ namespace DallaRex.Tests
                 frmMain main = new frmMain();
                 main.SetSizeAndCenterScreen(400, 300);
                 Task close = CloseWhenShown(main);
-                main.ShowEx(true); // as a dialog: returns once closing has hidden it
+                // As a dialog first: Mono's ShowDialog disables every open form, this one too
+                // once it has been shown, and a disabled form ignores Close.
+                main.ShowEx(true); // returns once closing has hidden it
                 await close;
 
                 main.ShowEx();
@@ -101,7 +103,7 @@ namespace DallaRex.Tests
         }
 
         [Fact]
-        public void ToastAdLaunchesTheAdUrlAndEndsTheProcess()
+        public async Task ToastAdLaunchesTheAdUrlAndEndsTheProcess()
         {
             // A fake desktop opener first on the child's PATH records what it is asked to open.
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "toast-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -110,11 +112,12 @@ namespace DallaRex.Tests
             Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
 
             Assert.Equal(0, RunToastAd(dir, "mgadurl=http://127.0.0.1/ad?id=7|7|Summer"));
-            Platform.Until(() => File.Exists(opened)).Wait();
+            await Platform.Until(() => File.Exists(opened) && File.ReadAllText(opened).Length > 0);
             Assert.Equal("http://127.0.0.1/ad?id=7", File.ReadAllText(opened).Trim());
 
             Assert.Equal(3, RunToastAd(dir, "action=open")); // 3: ToastAd returned
             Assert.Single(File.ReadAllLines(opened));
+            Directory.Delete(dir, true);
         }
 
         private static int RunToastAd(string path, string args)

@@ -160,8 +160,7 @@ namespace DallaRex.Tests
             {
                 L("setup");
                 await Platform.SetupAsync();
-                L("setup done " + Application.StartupPath);
-                try { new FrmRegistry(); L("ctor ok"); } catch (Exception e) { L("ctor " + e); }
+                L("setup done");
                 ApplicationManager.AntiAddition = antiAddition;
                 if (savedAccount != null)
                 {

@@ -74,12 +74,34 @@ namespace DallaRex.Tests
         /// Runs a test body on a UI thread (STA, WinForms synchronization context) and pumps its
         /// messages until the body completes, as a game's UI thread would.
         /// </summary>
+        // Mono's WindowsFormsSynchronizationContext posts to the first thread that made one, so
+        // every body runs on one long-lived UI thread.
+        private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
+        private static Thread uiThread;
+
         public static void OnUiThread(Func<Task> body, int timeoutMs = 60000)
         {
-            Exception error = null;
-            Thread thread = new Thread(() =>
+            lock (uiWork)
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                if (uiThread == null)
+                {
+                    uiThread = new Thread(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        foreach (Action work in uiWork.GetConsumingEnumerable())
+                        {
+                            work();
+                        }
+                    });
+                    uiThread.IsBackground = true;
+                    uiThread.SetApartmentState(ApartmentState.STA);
+                    uiThread.Start();
+                }
+            }
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            uiWork.Add(() =>
+            {
                 Task task = body();
                 Stopwatch watch = Stopwatch.StartNew();
                 while (!task.IsCompleted && watch.ElapsedMilliseconds < timeoutMs)
@@ -92,10 +114,9 @@ namespace DallaRex.Tests
                 {
                     form.Dispose();
                 }
+                done.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            done.Wait();
             if (error != null)
             {
                 throw new Exception(error.Message, error);

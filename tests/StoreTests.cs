@@ -225,15 +225,19 @@ namespace DallaRex.Tests
         private static async Task CloseWhenOpen<T>(Action<T> check, Func<T, bool> match = null) where T : Form
         {
             T form = null;
-            await Platform.Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null
-                && form.Visible && (form.MdiParent == null || form.MdiParent.Visible));
             try
             {
+                await Platform.Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)))) != null
+                    && (form.MdiParent == null || form.MdiParent.Visible));
                 check(form);
             }
             finally
             {
-                form.Close();
+                // Closing it (or every window, when it never showed) ends the modal call driven.
+                foreach (Form f in form != null ? new Form[] { form } : Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    f.Close();
+                }
             }
         }
 

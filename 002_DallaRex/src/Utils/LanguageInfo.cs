@@ -107,9 +107,10 @@ namespace DallaRex.Utils
 
         public static void GetLanguage(string LanguageCode)
         {
-            // The file is resolved next to the executable. A missing or malformed file makes Load
-            // throw, and no field changes.
-            var path = Application.StartupPath + @"\resource\Multi-Language.xml";
+            // The file is resolved in the program's folder (the application base, which a test
+            // host points at the tests' folder). A missing or malformed file makes Load throw,
+            // and no field changes.
+            var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"resource\Multi-Language.xml");
             XmlDocument xd = new XmlDocument();
             xd.Load(path);
             XmlNodeList list = xd.GetElementsByTagName("item");

@@ -28,6 +28,7 @@ namespace DallaRex.Utils
                 HttpWebResponse response = request.GetResponse() as HttpWebResponse;
                 StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                 string retString = myStreamReader.ReadToEnd();
+                response.Close();
                 return retString;
             }
             catch (Exception)

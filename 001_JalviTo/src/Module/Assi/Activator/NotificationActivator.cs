@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -42,7 +41,7 @@ namespace JalviTo.Module.Assi.Activator
     /// <summary>
     /// The values the user entered or picked on the toast, by input id.
     /// </summary>
-    public class NotificationUserInput : IReadOnlyDictionary<string, string>
+    public class NotificationUserInput
     {
         private readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
@@ -55,12 +54,5 @@ namespace JalviTo.Module.Assi.Activator
         }
 
         public string this[string key] => values[key];
-        public IEnumerable<string> Keys => values.Keys;
-        public IEnumerable<string> Values => values.Values;
-        public int Count => values.Count;
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-        public bool TryGetValue(string key, out string value) => values.TryGetValue(key, out value);
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => values.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => values.GetEnumerator();
     }
 }
