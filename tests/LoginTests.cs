@@ -158,9 +158,7 @@ namespace DallaRex.Tests
             done = done ?? (() => logins.Count > 0);
             Platform.OnUiThread(async () =>
             {
-                L("setup");
                 await Platform.SetupAsync();
-                L("setup done");
                 ApplicationManager.AntiAddition = antiAddition;
                 if (savedAccount != null)
                 {
@@ -174,11 +172,8 @@ namespace DallaRex.Tests
                 try
                 {
                     Task drive = Drive(steps, done);
-                    L("open");
                     ApplicationManager.OpenMgLogin();
-                    L("opened returned");
                     await drive;
-                    L("drive done");
                 }
                 finally
                 {
@@ -193,13 +188,9 @@ namespace DallaRex.Tests
         {
             try
             {
-                L("steps");
                 await steps();
-                L("steps done");
                 await Platform.Until(done);
-                L("done");
             }
-            catch (Exception e) { L("drive ex " + e); throw; }
             finally
             {
                 FormShow.CloseMdi();
@@ -236,8 +227,6 @@ namespace DallaRex.Tests
         {
             Find<Button>(form, name).PerformClick();
         }
-
-        static void L(string m) { System.IO.File.AppendAllText("/tmp/exp/log.txt", DateTime.Now.ToString("HH:mm:ss.fff ") + m + " mdi=" + (FormShow.frmMdi != null) + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.Visible ? "+" : "-"))) + "\n"); }
 
         private static string NewName(string prefix)
         {

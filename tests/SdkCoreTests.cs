@@ -35,14 +35,16 @@ namespace DallaRex.Tests
             UserInfo.Instance.Password = "secret-pass";
             UserInfo.Instance.SaveXml();
 
-            string file = Directory.GetFiles(Environment.GetEnvironmentVariable("systemdrive"), "*.oauth", SearchOption.AllDirectories).Single();
-            Assert.DoesNotContain("saved-player", File.ReadAllText(file));
+            string[] files = Directory.GetFiles(Environment.GetEnvironmentVariable("systemdrive"), "*.oauth", SearchOption.AllDirectories);
+            Assert.NotEmpty(files);
+            Assert.DoesNotContain(files, f => File.ReadAllText(f).Contains("saved-player"));
 
             UserInfo.Instance.Account = null;
             UserInfo.Instance.Password = null;
             UserInfo.Instance.ReadXml();
             Assert.Equal("saved-player", UserInfo.Instance.Account);
             Assert.Equal("secret-pass", UserInfo.Instance.Password);
+            Assert.DoesNotContain(files, f => File.ReadAllText(f).Contains("saved-player"));
         }
 
         [Fact]

@@ -92,19 +92,22 @@ namespace DallaRex.Tests
                 await Platform.SetupAsync();
                 string data = "gem60,cb4,c4," + ApplicationManager.Token;
                 string failed = null, paid = null;
+                async Task Buy()
+                {
+                    // The order message box GetOrderInfo shows is closed as a player would.
+                    Task box = CloseWhenOpen<Form>(f => { }, f => f.GetType().Assembly == typeof(Form).Assembly);
+                    PayModule.OpenMsPay(data, r => paid = r, r => failed = r);
+                    await box;
+                }
 
-                Task box = CloseWhenOpen<Form>(f => { }, f => f.GetType().Assembly == typeof(Form).Assembly);
-                PayModule.OpenMsPay(data, r => paid = r, r => failed = r);
-                await box;
+                await Buy();
                 await Platform.Until(() => failed != null);
                 Assert.Equal("result:NotPurchased", failed);
 
                 StoreContext.PurchaseStatus = StorePurchaseStatus.Succeeded;
                 try
                 {
-                    box = CloseWhenOpen<Form>(f => { }, f => f.GetType().Assembly == typeof(Form).Assembly);
-                    PayModule.OpenMsPay(data, r => paid = r, r => failed = r);
-                    await box;
+                    await Buy();
                     await Platform.Until(() => paid != null);
                 }
                 finally

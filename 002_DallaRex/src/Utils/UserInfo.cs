@@ -78,6 +78,7 @@ namespace DallaRex.Utils
                 BindPhone = xmlElem.GetAttribute("BindPhone");
 
                 BindEmail = xmlElem.GetAttribute("BindEmail");
+                Encrypt(path);
             }
             else
             {
