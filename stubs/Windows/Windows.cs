@@ -43,8 +43,12 @@ namespace Windows.Foundation
     internal class AsyncOperation<T> : IAsyncOperation<T>
     {
         internal Task<T> Task { get; }
-        internal AsyncOperation(Task<T> task) { Task = task; }
-        internal AsyncOperation(Func<T> work) { Task = global::System.Threading.Tasks.Task.Run(work); }
+        /// <summary>The stand-in has nothing to wait for: the work is done at once, as a completed operation.</summary>
+        internal AsyncOperation(Func<T> work)
+        {
+            try { Task = global::System.Threading.Tasks.Task.FromResult(work()); }
+            catch (Exception ex) { Task = global::System.Threading.Tasks.Task.FromException<T>(ex); }
+        }
         public T GetResults() => Task.GetAwaiter().GetResult();
     }
 }
