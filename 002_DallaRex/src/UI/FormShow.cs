@@ -70,11 +70,7 @@ namespace DallaRex.UI
             {
                 return false;
             }
-            Rectangle r = control.RectangleToScreen(control.ClientRectangle);
-            if (control is Form)
-            {
-                r = control.Bounds;
-            }
+            Rectangle r = control is Form ? control.Bounds : control.RectangleToScreen(control.ClientRectangle);
             lpRect = new RECT { Left = r.Left, Top = r.Top, Right = r.Right, Bottom = r.Bottom };
             return true;
         }
