@@ -70,15 +70,15 @@ namespace DallaRex.Tests
             }
         }
 
-        /// <summary>
-        /// Runs a test body on a UI thread (STA, WinForms synchronization context) and pumps its
-        /// messages until the body completes, as a game's UI thread would.
-        /// </summary>
-        // Mono's WindowsFormsSynchronizationContext posts to the first thread that made one, so
-        // every body runs on one long-lived UI thread.
         private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
         private static Thread uiThread;
 
+        /// <summary>
+        /// Runs a test body on a UI thread (STA, WinForms synchronization context) and pumps its
+        /// messages until the body completes, as a game's UI thread would. Mono's
+        /// WindowsFormsSynchronizationContext posts to the first thread that made one, so every
+        /// body runs on one long-lived UI thread.
+        /// </summary>
         public static void OnUiThread(Func<Task> body, int timeoutMs = 60000)
         {
             lock (uiWork)

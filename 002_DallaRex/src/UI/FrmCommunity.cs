@@ -5,7 +5,8 @@ using System.Windows.Forms;
 namespace DallaRex.UI
 {
     /// <summary>
-    /// The community page in the MDI host; closing it closes the host.
+    /// The community page in the MDI host; the page calls the SDK through window.external, and
+    /// closing the window closes the host.
     /// </summary>
     public class FrmCommunity : Form
     {

@@ -1,45 +1,14 @@
-using JalviTo.Module.Assi.Controls;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace DallaRex.UI
 {
     /// <summary>
-    /// A store page in the MDI host. The page calls the SDK through window.external; closing the
-    /// window closes the host and raises PayWindowCloseEvents.
+    /// A store page: the same browser window in the MDI host as the community page, whose close
+    /// also raises PayWindowCloseEvents.
     /// </summary>
-    public class FrmWeb : Form
+    public class FrmWeb : FrmCommunity
     {
-        private readonly ExtendedWebBrowser webBrowser;
-
-        public string WebUrl { get; }
-
-        public FrmWeb(string url)
+        public FrmWeb(string url) : base(url)
         {
-            WebUrl = url;
-            StartPosition = FormStartPosition.Manual;
-            FormBorderStyle = FormBorderStyle.FixedSingle;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            Size = new Size(800, 600);
-            webBrowser = new ExtendedWebBrowser
-            {
-                Dock = DockStyle.Fill,
-                ScriptErrorsSuppressed = true,
-                ObjectForScripting = new ExchangeManager()
-            };
-            Controls.Add(webBrowser);
-            Load += (s, e) =>
-            {
-                Location = Point.Empty;
-                FormShow.SizeMdi(Size);
-                webBrowser.Navigate(WebUrl);
-            };
-            FormClosed += (s, e) =>
-            {
-                FormShow.CloseMdi();
-                ApplicationManager.FirePayWindowCloseEvents();
-            };
+            FormClosed += (s, e) => ApplicationManager.FirePayWindowCloseEvents();
         }
     }
 }
