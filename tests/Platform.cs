@@ -1,4 +1,5 @@
 using DallaRex;
+using DallaRex.Result;
 using Microsoft.Win32;
 using Stubs.Server;
 using System;
@@ -46,8 +47,14 @@ namespace DallaRex.Tests
             {
                 if (string.IsNullOrEmpty(ApplicationManager.Token))
                 {
+                    // The init event comes once every setting of the answer is stored; the token
+                    // is stored first, so waiting for it alone races the settings after it.
+                    bool initialized = false;
+                    EventHandler<InitResult> onInit = (s, e) => initialized = true;
+                    ApplicationManager.InitCompleteEvents += onInit;
                     await ApplicationManager.SetupAsync(AppKey);
-                    await Until(() => !string.IsNullOrEmpty(ApplicationManager.Token));
+                    await Until(() => initialized);
+                    ApplicationManager.InitCompleteEvents -= onInit;
                 }
             }
             finally
