@@ -23,7 +23,10 @@ namespace Example
         {
             // What Windows has and this machine's registry lacks: Internet Explorer's version.
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer").SetValue("svcVersion", "11.0");
-            Application.Run(new GameForm());
+            GameForm game = new GameForm();
+            // A click handler's exception (under Mono: a URL the shell can't open) is logged, as on Windows the program goes on.
+            Application.ThreadException += (s, e) => game.Log("failed: " + e.Exception.Message);
+            Application.Run(game);
         }
 
         public GameForm()
@@ -68,8 +71,12 @@ namespace Example
                 await ApplicationManager.ShowRatingReview();
                 await ApplicationManager.IsRatingReview();
             });
-            Add("Device ids", () => Log("cid: " + ApplicationManager.GetCid() + " advertising id: " + ApplicationManager.GetAdvertisingId()
-                + " device: " + new DeviceInfoSDK().getDeviceInfoStruct().ToJson()));
+            Add("Device ids", () =>
+            {
+                Log("cid: " + ApplicationManager.GetCid() + " advertising id: " + ApplicationManager.GetAdvertisingId()
+                    + " device: " + new DeviceInfoSDK().getDeviceInfoStruct().ToJson());
+                ApplicationManager.GetPushUri();
+            });
             Add("Ad place", () => AdvertManager.ShowAdvert(this, new AdvertClientInfo { advertplaceKey = "image", parentWidth = ClientSize.Width, parentHeight = ClientSize.Height }));
             Add("Exit ad", async () => Log("exit ad: " + await AdvertManager.GetExitAdvertUrl("image")));
             Add("JalviTo browser", () =>

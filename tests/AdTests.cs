@@ -2,6 +2,7 @@ using DallaRex.Controls;
 using DallaRex.Service;
 using DallaRex.UI;
 using DallaRex.Xml;
+using Microsoft.Web.WebView2.WinForms;
 using Stubs.Server;
 using System;
 using System.ComponentModel;
@@ -51,6 +52,39 @@ namespace DallaRex.Tests
                 Click(view, "picClose");
                 Assert.Empty(game.Controls.OfType<UCAdView>());
                 Assert.Contains("\"advertplaceKey\":\"image\",\"AdvertKey\":\"image1\"", closed);
+            });
+        }
+
+        [Fact]
+        public void WebPlaceOverFormCountsTheAnsweredPageAndItsClickedLink()
+        {
+            Platform.OnUiThread(async () =>
+            {
+                await Platform.SetupAsync();
+                int seen = RequestCount();
+                string clicked = null;
+                AdvertManager.ClickAdvertEvents += (s, e) => clicked = e;
+                Form game = new Form { ClientSize = new Size(800, 600) };
+                game.Show();
+
+                await AdvertManager.ShowAdvert(game, new AdvertClientInfo { advertplaceKey = "web" });
+
+                UCAdView view = game.Controls.OfType<UCAdView>().Single();
+                WebView2 page = view.Controls.OfType<WebView2>().Single();
+                Assert.True(page.Visible);
+                await Platform.Until(() => Sent(seen, "/ad1_1/show?advertplacekey=web&advertkey=web1"));
+
+                page.CoreWebView2.ClickLink(PlatformServer.Url + "/page/landing-web1");
+                await Platform.Until(() => clicked != null);
+                Assert.True(Sent(seen, "/ad1_1/click?advertplacekey=web&advertkey=web1"));
+                Assert.Contains("\"AdvertKey\":\"web1\"", clicked);
+
+                // The landing page opens in its own window on its own thread; the user closes it there.
+                FrmMDI popup = null;
+                await Platform.Until(() => (popup = AdFormShow.Instance.frmMdi2) != null && popup.Visible);
+                Assert.IsType<FormBaduAd>(popup.MdiChildren.Single());
+                popup.Invoke(new Action(popup.Dispose));
+                await Platform.Until(() => popup.IsDisposed);
             });
         }
 

@@ -1,5 +1,6 @@
 using DallaRex.Interface;
 using DallaRex.Result;
+using Stubs.Server;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -34,7 +35,16 @@ namespace DallaRex.Tests
                 Assert.True(ApplicationManager.isTrial());
 
                 string pushUri = ApplicationManager.GetPushUri();
+                Assert.False(string.IsNullOrEmpty(pushUri));
                 Assert.Equal(pushUri, (await push.Task).UriResult);
+                await ApplicationManager.InitPush();
+                await Platform.Until(() =>
+                {
+                    lock (PlatformServer.Requests)
+                    {
+                        return PlatformServer.Requests.Any(r => r.StartsWith("/initpush?") && Uri.UnescapeDataString(r).EndsWith("&pushuri=" + pushUri));
+                    }
+                });
             }
             finally
             {

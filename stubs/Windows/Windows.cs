@@ -1,7 +1,8 @@
 // Stand-in for the Windows Runtime (Windows.* namespaces) on a machine that has none: only the
 // members the SDK calls. Hashing, encoding and JSON do real work; device values come from this
-// machine. This process has no package identity, so Package.Current, CurrentApp,
-// HardwareIdentification and push channels throw, as they do for an unpackaged desktop app.
+// machine. This process has no package identity, so Package.Current, CurrentApp and
+// HardwareIdentification throw, as they do for an unpackaged desktop app. A push channel is an
+// address for this program on this machine; nothing is pushed to it.
 // StoreContext is the billing stand-in: purchases answer NotPurchased unless a test sets
 // StoreContext.PurchaseStatus.
 using System;
@@ -281,8 +282,16 @@ namespace Windows.Networking.PushNotifications
 
     public static class PushNotificationChannelManager
     {
+        /// <summary>The channel of this program on this machine: the same program here always gets the same address.</summary>
         public static IAsyncOperation<PushNotificationChannel> CreatePushNotificationChannelForApplicationAsync() =>
-            throw new InvalidOperationException("The process has no package identity.");
+            new AsyncOperation<PushNotificationChannel>(() =>
+            {
+                string source = new Security.ExchangeActiveSyncProvisioning.EasClientDeviceInformation().Id + "/" + AppDomain.CurrentDomain.FriendlyName;
+                using (MD5 md5 = MD5.Create())
+                {
+                    return new PushNotificationChannel { Uri = "https://notify.localhost/?token=" + new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(source))).ToString("N") };
+                }
+            });
     }
 }
 
