@@ -109,6 +109,11 @@ namespace DallaRex.Tests
             ManualResetEventSlim done = new ManualResetEventSlim();
             uiWork.Add(() =>
             {
+                // Any browser control's finalizer shuts Mono's browser engine down for the whole
+                // process, and a Navigate then throws; windows closed but not disposed are
+                // collected here, between tests, instead of while a test navigates.
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
                 Task task = body();
                 Stopwatch watch = Stopwatch.StartNew();
                 while (!task.IsCompleted && watch.ElapsedMilliseconds < timeoutMs)
