@@ -24,7 +24,7 @@ namespace Example
             // What Windows has and this machine's registry lacks: Internet Explorer's version.
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer").SetValue("svcVersion", "11.0");
             GameForm game = new GameForm();
-            // A click handler's exception (under Mono: a URL the shell can't open) is logged, as on Windows the program goes on.
+            // A click handler's exception (under Mono: a URL the shell can't open) is logged and the game goes on, as on Windows.
             Application.ThreadException += (s, e) => game.Log("failed: " + e.Exception.Message);
             Application.Run(game);
         }
