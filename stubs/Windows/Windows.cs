@@ -157,8 +157,13 @@ namespace Windows.Security.ExchangeActiveSyncProvisioning
             get
             {
                 string source = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
-                using (MD5 md5 = MD5.Create()) return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(source)));
+                return GuidOf(source);
             }
+        }
+        /// <summary>A stable id made from a text: its MD5 hash as a Guid.</summary>
+        internal static Guid GuidOf(string source)
+        {
+            using (MD5 md5 = MD5.Create()) return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(source)));
         }
         public string FriendlyName => Environment.MachineName;
         public string SystemManufacturer =>
@@ -211,7 +216,7 @@ namespace Windows.System.UserProfile
             get
             {
                 string source = new Security.ExchangeActiveSyncProvisioning.EasClientDeviceInformation().Id + Environment.UserName;
-                using (MD5 md5 = MD5.Create()) return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(source))).ToString();
+                return Security.ExchangeActiveSyncProvisioning.EasClientDeviceInformation.GuidOf(source).ToString();
             }
         }
     }
@@ -287,10 +292,7 @@ namespace Windows.Networking.PushNotifications
             new AsyncOperation<PushNotificationChannel>(() =>
             {
                 string source = new Security.ExchangeActiveSyncProvisioning.EasClientDeviceInformation().Id + "/" + AppDomain.CurrentDomain.FriendlyName;
-                using (MD5 md5 = MD5.Create())
-                {
-                    return new PushNotificationChannel { Uri = "https://notify.localhost/?token=" + new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(source))).ToString("N") };
-                }
+                return new PushNotificationChannel { Uri = "https://notify.localhost/?token=" + Security.ExchangeActiveSyncProvisioning.EasClientDeviceInformation.GuidOf(source).ToString("N") };
             });
     }
 }
