@@ -166,12 +166,12 @@ namespace DallaRex.Tests
 
         private static int RequestCount()
         {
-            lock (PlatformServer.Requests) return PlatformServer.Requests.Count;
+            return Platform.Requests().Length;
         }
 
         private static bool Sent(int from, string prefix)
         {
-            lock (PlatformServer.Requests) return PlatformServer.Requests.Skip(from).Any(r => r.StartsWith(prefix));
+            return Platform.Requests().Skip(from).Any(r => r.StartsWith(prefix));
         }
 
         /// <summary>A user's click on the view's part of that name.</summary>

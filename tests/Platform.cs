@@ -77,6 +77,15 @@ namespace DallaRex.Tests
             }
         }
 
+        /// <summary>The requests the server stand-in has had so far, in order.</summary>
+        public static string[] Requests()
+        {
+            lock (PlatformServer.Requests)
+            {
+                return PlatformServer.Requests.ToArray();
+            }
+        }
+
         private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
         private static Thread uiThread;
 

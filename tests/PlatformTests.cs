@@ -1,6 +1,5 @@
 using DallaRex.Interface;
 using DallaRex.Result;
-using Stubs.Server;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -38,13 +37,7 @@ namespace DallaRex.Tests
                 Assert.False(string.IsNullOrEmpty(pushUri));
                 Assert.Equal(pushUri, (await push.Task).UriResult);
                 await ApplicationManager.InitPush();
-                await Platform.Until(() =>
-                {
-                    lock (PlatformServer.Requests)
-                    {
-                        return PlatformServer.Requests.Any(r => r.StartsWith("/initpush?") && Uri.UnescapeDataString(r).EndsWith("&pushuri=" + pushUri));
-                    }
-                });
+                await Platform.Until(() => Platform.Requests().Any(r => r.StartsWith("/initpush?") && Uri.UnescapeDataString(r).EndsWith("&pushuri=" + pushUri)));
             }
             finally
             {

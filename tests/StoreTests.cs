@@ -51,7 +51,7 @@ namespace DallaRex.Tests
 
             Assert.Equal(0, result.IsComplete);
             Assert.Null(result.Result);
-            Assert.Contains(Requests(), r => r.StartsWith("/store/notify?orderKey=" + result.OrderKey + "&") && r.Contains("&status=NotPurchased&"));
+            Assert.Contains(Platform.Requests(), r => r.StartsWith("/store/notify?orderKey=" + result.OrderKey + "&") && r.Contains("&status=NotPurchased&"));
         }
 
         [Fact]
@@ -193,12 +193,12 @@ namespace DallaRex.Tests
         public async Task StoreMessageThatIsNotJsonThrowsAndOpensNothing()
         {
             await Platform.SetupAsync();
-            int sent = Requests().Length;
+            int sent = Platform.Requests().Length;
 
             Assert.ThrowsAny<JsonException>(() => ApplicationManager.OpenMgStore("goodsKey=gem60"));
 
             Assert.Null(FormShow.frmMdi);
-            Assert.Equal(sent, Requests().Length);
+            Assert.Equal(sent, Platform.Requests().Length);
         }
 
         /// <summary>Starts a Microsoft Store purchase through OpenMgStore(json) and waits for its result.</summary>
@@ -241,14 +241,6 @@ namespace DallaRex.Tests
                 {
                     f.Close();
                 }
-            }
-        }
-
-        private static string[] Requests()
-        {
-            lock (PlatformServer.Requests)
-            {
-                return PlatformServer.Requests.ToArray();
             }
         }
     }
