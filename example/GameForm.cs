@@ -25,7 +25,16 @@ namespace Example
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer").SetValue("svcVersion", "11.0");
             GameForm game = new GameForm();
             // A click handler's exception (under Mono: a URL the shell can't open) is logged and the game goes on, as on Windows.
-            Application.ThreadException += (s, e) => game.Log("failed: " + e.Exception.Message);
+            Application.ThreadException += (s, e) =>
+            {
+                game.Log("failed: " + e.Exception.Message);
+                // Mono raises a click before it gives the mouse back, so the control whose handler threw would keep it for good;
+                // Windows gives it back once the release is handled. Release it here as Windows does.
+                foreach (Form form in Application.OpenForms)
+                {
+                    ReleaseMouse(form);
+                }
+            };
             Application.Run(game);
         }
 
@@ -116,6 +125,15 @@ namespace Example
                 }
             };
             buttons.Controls.Add(button);
+        }
+
+        private static void ReleaseMouse(Control control)
+        {
+            control.Capture = false;
+            foreach (Control child in control.Controls)
+            {
+                ReleaseMouse(child);
+            }
         }
 
         private void Log(string line)
