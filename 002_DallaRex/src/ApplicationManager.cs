@@ -67,15 +67,15 @@ namespace DallaRex
         #region 方法
         /// <summary>
         /// Stores the key before the background setup runs so other members can read it while setup
-        /// is still in progress. The lambda returns the setup task without awaiting it, so this
-        /// method can finish before setup has completed.
+        /// is still in progress. The method completes once setup has, and a failure of setup
+        /// reaches the caller.
         /// </summary>
         public static async Task SetupAsync(string appKey)
         {
             AppKey = appKey;
             await Task.Run(async () =>
             {
-                return IInit.SetupAsync(appKey);
+                await IInit.SetupAsync(appKey);
             });
         }
         public static async Task InitPush()

@@ -134,8 +134,8 @@ namespace DallaRex
                         {
                             ErrorLog.ErrorInfo(result.ExtendedError, "msStoreResultError");
 
-                            ApplicationManager.FirePayCompleteEvents(mspay.convertPaymentResult());
-                            return;
+                            // The catch below tells the server, and the pay window closes.
+                            throw result.ExtendedError;
                         }
 
                         string status = result.Status.ToString();
@@ -156,8 +156,7 @@ namespace DallaRex
                             {
                                 ErrorLog.ErrorInfo(result.ExtendedError, "msStoreResultError2");
 
-                                ApplicationManager.FirePayCompleteEvents(mspay.convertPaymentResult());
-                                return;
+                                throw result.ExtendedError;
                             }
                         }
                         if (!string.IsNullOrEmpty(mspay.MsAppKeyVerify) && mspay.MsAppKeyVerify.Contains(parseMsAppId))
@@ -182,7 +181,7 @@ namespace DallaRex
                                         {
                                             break;
                                         }
-                                        System.Threading.Thread.Sleep(200);
+                                        await Task.Delay(200);
                                     }
                                 }
                             }
@@ -250,9 +249,9 @@ namespace DallaRex
                 }
                 storeContext = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ErrorLog.ErrorInfo(ex, "OpenMsPayEx");
             }
 
             ApplicationManager.FirePayCompleteEvents(mspay.convertPaymentResult());

@@ -340,8 +340,7 @@ namespace DallaRex.Controls
         private bool CheckMediaPlayerIsInstalled()
         {
             bool result = false;
-            RegistryKey reg64 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Active Setup\Installed Components\" + "{6BF52A52-394A-11d3-B153-00C04F79FAA6}");
-
+            using (RegistryKey reg64 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Active Setup\Installed Components\" + "{6BF52A52-394A-11d3-B153-00C04F79FAA6}"))
             if (reg64 != null)
             {
                 object regValue = reg64.GetValue("IsInstalled");
@@ -351,7 +350,7 @@ namespace DallaRex.Controls
                 }
             }
 
-            RegistryKey reg32 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Active Setup\Installed Components\" + "{22d6f312-b0f6-11d0-94ab-0080c74c7e95}");
+            using (RegistryKey reg32 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Active Setup\Installed Components\" + "{22d6f312-b0f6-11d0-94ab-0080c74c7e95}"))
             if (reg32 != null)
             {
                 object regValue = reg32.GetValue("IsInstalled");
@@ -366,7 +365,8 @@ namespace DallaRex.Controls
 
         /// <summary>
         /// One step per second. Starting from 10, the label reads 9s after one second, and the skip
-        /// label appears after ten seconds.
+        /// label appears after ten seconds. The labels are changed on the UI thread; a view closed
+        /// meanwhile ends the countdown.
         /// </summary>
         private void CountdownOneMin()
         {
@@ -374,20 +374,29 @@ namespace DallaRex.Controls
             {
                 dcc--;
                 Thread.Sleep(1000);
-                System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
-                lblCountDown.Text = this.dcc + "s";
-                if (this.dcc == 0)
+                try
                 {
-                    // Chinese UI languages get their own text, a smaller font and a shifted
-                    // position for the skip label.
-                    if (ApplicationManager.Language.Contains("zh"))
+                    this.Invoke(new Action(() =>
                     {
-                        lblSkipEng.Text = "跳过广告    ";
-                        lblSkipEng.Font = new Font("Segoe UI", 12F);
-                        lblSkipEng.Location = new Point(30, 14);
-                    }
-                    lblCountDown.Visible = false;
-                    lblSkipEng.Visible = true;
+                        lblCountDown.Text = this.dcc + "s";
+                        if (this.dcc == 0)
+                        {
+                            // Chinese UI languages get their own text, a smaller font and a shifted
+                            // position for the skip label.
+                            if (ApplicationManager.Language.Contains("zh"))
+                            {
+                                lblSkipEng.Text = "跳过广告    ";
+                                lblSkipEng.Font = new Font("Segoe UI", 12F);
+                                lblSkipEng.Location = new Point(30, 14);
+                            }
+                            lblCountDown.Visible = false;
+                            lblSkipEng.Visible = true;
+                        }
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
                 }
             }
         }
@@ -401,17 +410,16 @@ namespace DallaRex.Controls
             }
         }
         /// <summary>
-        /// Runs only once per load. After the reload rotationTime is 0, so the loop ends. A new
+        /// Runs only once per load: it ends after the reload, or once the view is closed. A new
         /// rotation starts only from the image or web load handlers, so video adverts are never
         /// refreshed.
         /// </summary>
         private async void CountdownTwentyMin()
         {
-            while (this.rotationTime > 0)
+            while (this.rotationTime > 0 && !this.IsDisposed)
             {
                 rotationTime--;
                 Thread.Sleep(1000);
-                System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
 
                 if (this.rotationTime == 0)
                 {
@@ -423,26 +431,37 @@ namespace DallaRex.Controls
                     }
 
                     CountdownFunction();
-                    var updatedAdvertplace = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, isOnlyPic);
-                    advertplace = updatedAdvertplace;
-
-                    // The right-hand couplet takes Advert2, and every other layout takes Advert1.
-                    if (this.CoupletType == 2)
+                    try
                     {
-                        advert = updatedAdvertplace.Advert2;
-                    }
-                    else
-                    {
-                        advert = updatedAdvertplace.Advert1;
-                    }
+                        var updatedAdvertplace = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, isOnlyPic);
+                        advertplace = updatedAdvertplace;
 
-                    // Checked again because the control may have been closed during the await.
-                    if (this.Visible)
-                    { 
-                        this.Invoke(new Action(() =>
+                        // The right-hand couplet takes Advert2, and every other layout takes Advert1.
+                        if (this.CoupletType == 2)
                         {
-                            ShowAd(advert);
-                        }));
+                            advert = updatedAdvertplace.Advert2;
+                        }
+                        else
+                        {
+                            advert = updatedAdvertplace.Advert1;
+                        }
+
+                        // Checked again because the control may have been closed during the await.
+                        if (this.Visible)
+                        { 
+                            this.Invoke(new Action(() =>
+                            {
+                                ShowAd(advert);
+                            }));
+                            // The load handlers start the next rotation.
+                            return;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // No reply, or the view closed meanwhile: the refresh ends.
+                        ErrorLog.ErrorInfo(ex, "RotationEx");
+                        return;
                     }
                 }
             }
@@ -512,10 +531,15 @@ namespace DallaRex.Controls
         }
 
         /// <summary>
-        /// The view is counted before the refresh timer starts.
+        /// The view is counted before the refresh timer starts. An image that failed to load
+        /// neither counts a view nor starts a refresh.
         /// </summary>
         private void pictureBox_LoadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                return;
+            }
             AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
             this.rotationTime = this.advertplace.RefreshTime;
             if (this.rotationTime > 0)
@@ -573,8 +597,9 @@ namespace DallaRex.Controls
 
         private void webView21_NavigationCompleted(object sender, Microsoft.Web.WebView2.Core.CoreWebView2NavigationCompletedEventArgs e)
         {
-            // A failed navigation neither counts a view nor starts a refresh.
-            if (e.IsSuccess)
+            // A failed navigation neither counts a view nor starts a refresh, nor does the page's
+            // own navigation while a refresh is counting.
+            if (e.IsSuccess && this.rotationTime <= 0)
             {
                 AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
                 this.rotationTime = this.advertplace.RefreshTime;
@@ -605,7 +630,7 @@ namespace DallaRex.Controls
                     height = this.Parent.Height;
                     if (width > Screen.PrimaryScreen.WorkingArea.Width)
                     {
-                        width = width + this.Parent.Bounds.Left + this.Parent.Bounds.Y;
+                        width = width + this.Parent.Bounds.Left + this.Parent.Bounds.X;
                     }
                     if (height > Screen.PrimaryScreen.WorkingArea.Height)
                     {
@@ -691,6 +716,10 @@ namespace DallaRex.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && control != null)
+            {
+                control.Resize -= Control_Resize;
             }
             base.Dispose(disposing);
         }

@@ -172,26 +172,36 @@ namespace DallaRex.Controls
         {
             // dcc starts at 5, so the label reads 4s, 3s, 2s, 1s, 0s one second apart. The skip
             // label appears only after that, in Chinese when the language contains "zh" and in
-            // English otherwise.
+            // English otherwise. The labels are changed on the UI thread; an advert closed
+            // meanwhile ends the countdown.
             while (dcc > 0)
             {
                 dcc--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;
-                lblCountDown.Text = dcc + "s";
-                if (dcc == 0)
+                try
                 {
-                    CountdownFunction();
-                    lblCountDown.Visible = false;
-                    if (ApplicationManager.Language.Contains("zh"))
+                    this.Invoke(new Action(() =>
                     {
-                        lblSkipChina.Visible = true;
-                    }
-                    else
-                    {
-                        lblSkipEng.Visible = true;
-                    }
+                        lblCountDown.Text = dcc + "s";
+                        if (dcc == 0)
+                        {
+                            CountdownFunction();
+                            lblCountDown.Visible = false;
+                            if (ApplicationManager.Language.Contains("zh"))
+                            {
+                                lblSkipChina.Visible = true;
+                            }
+                            else
+                            {
+                                lblSkipEng.Visible = true;
+                            }
 
+                        }
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
                 }
             }
         }
@@ -220,27 +230,37 @@ namespace DallaRex.Controls
             {
                 rotationTime--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;
                 if (rotationTime == 0)
                 {
                     CountdownFunction();
-                    Advertplace _advertplace = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, true);
-                    advertplace = _advertplace;
-                    if (this.Couplet == 2)
+                    try
                     {
-                        advert = _advertplace.Advert2;
+                        Advertplace _advertplace = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, true);
+                        advertplace = _advertplace;
+                        if (this.Couplet == 2)
+                        {
+                            advert = _advertplace.Advert2;
+                        }
+                        else
+                        {
+                            advert = _advertplace.Advert1;
+                        }
+                        // 广告窗口显示时才进行轮播
+                        if (this.Visible)
+                        {
+                            // Navigating, on the UI thread, raises DocumentCompleted again, which
+                            // resets rotationTime and starts the next rotation thread, so this one
+                            // ends. While the control is hidden no navigation happens, so rotation
+                            // stops after this cycle.
+                            this.Invoke(new Action(() => webBrowser.Navigate(advert.Source)));
+                            return;
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        advert = _advertplace.Advert1;
-                    }
-                    // 广告窗口显示时才进行轮播
-                    if (this.Visible)
-                    {
-                        // Navigating raises DocumentCompleted again, which resets rotationTime and
-                        // starts the next rotation thread. While the control is hidden no
-                        // navigation happens, so rotation stops after this cycle.
-                        webBrowser.Navigate(advert.Source);
+                        // No reply, or the advert closed meanwhile: the rotation ends.
+                        ErrorLog.ErrorInfo(ex, "RotationEx");
+                        return;
                     }
                 }
             }
@@ -417,8 +437,9 @@ namespace DallaRex.Controls
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             // DocumentCompleted also fires for frames. Matching e.Url to the top-level document
-            // URL means the view is reported and rotation started once per page.
-            if (webBrowser.ReadyState == WebBrowserReadyState.Complete && e.Url == this.webBrowser.Document.Url)
+            // URL means the view is reported and rotation started once per page; a page the
+            // advert navigates to by itself while a rotation counts starts no second one.
+            if (webBrowser.ReadyState == WebBrowserReadyState.Complete && e.Url == this.webBrowser.Document.Url && rotationTime <= 0)
             {
                 AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
                 // RefreshTime is counted in one-second ticks. If it is zero or negative,
@@ -454,9 +475,10 @@ namespace DallaRex.Controls
                     AdvertManager.FireClickAdvertEvents("{\"advertplaceKey\":\"" + advertplace.AdvertPlaceKey + "\",\"AdvertKey\":\"" + advert.AdvertKey + "\",\"AdvertResourceId\":\"" + advert.AdvertResourceId + "\"}");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                // Callers do not await the report, so a failure is logged here.
+                ErrorLog.ErrorInfo(ex, "ClickAdvertEx");
             }
         }
         private void lblSkipEng_Click(object sender, EventArgs e)
@@ -480,6 +502,10 @@ namespace DallaRex.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && control != null)
+            {
+                control.Resize -= Control_Resize;
             }
             base.Dispose(disposing);
         }

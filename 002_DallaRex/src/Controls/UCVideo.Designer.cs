@@ -16,6 +16,10 @@ namespace DallaRex.Controls
             {
                 this.components.Dispose();
             }
+            if (disposing && this.control != null)
+            {
+                this.control.Resize -= Control_Resize;
+            }
             base.Dispose(disposing);
         }
         #region 组件设计器生成的代码

@@ -122,25 +122,35 @@ namespace DallaRex.Controls
         {
             // dcc is decremented before the one-second sleep, so the label reads 9s after the
             // first second. At zero the countdown hides and one skip label appears: the Chinese
-            // one when the language contains "zh", otherwise the English one.
+            // one when the language contains "zh", otherwise the English one. The labels are
+            // changed on the UI thread; an advert closed meanwhile ends the countdown.
             while (dcc > 0)
             {
                 dcc--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;//禁止错误的线程调用
-                lblCountDown.Text = this.dcc.ToString() + "s";
-                if (dcc == 0)
+                try
                 {
-                    CountdownFunction();
-                    lblCountDown.Visible = false;
-                    if (ApplicationManager.Language.Contains("zh"))
+                    this.Invoke(new Action(() =>
                     {
-                        lblSkipChina.Visible = true;
-                    }
-                    else
-                    {
-                        lblSkipEng.Visible = true;
-                    }
+                        lblCountDown.Text = this.dcc.ToString() + "s";
+                        if (dcc == 0)
+                        {
+                            CountdownFunction();
+                            lblCountDown.Visible = false;
+                            if (ApplicationManager.Language.Contains("zh"))
+                            {
+                                lblSkipChina.Visible = true;
+                            }
+                            else
+                            {
+                                lblSkipEng.Visible = true;
+                            }
+                        }
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
                 }
             }
         }
@@ -402,9 +412,10 @@ namespace DallaRex.Controls
                     AdvertManager.FireClickAdvertEvents("{\"advertplaceKey\":\"" + advertplace.AdvertPlaceKey + "\",\"AdvertKey\":\"" + advert.AdvertKey + "\",\"AdvertResourceId\":\"" + advert.AdvertResourceId + "\"}");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                // Callers do not await the report, so a failure is logged here.
+                ErrorLog.ErrorInfo(ex, "ClickAdvertEx");
             }
         }
 

@@ -191,20 +191,31 @@ namespace DallaRex.Controls
             {
                 this.dcc--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;
-                this.lblCountDown.Text = this.dcc + "s";
-                // At zero the countdown text is replaced by the skip label, shown in Chinese when
-                // the language contains "zh".
-                if (this.dcc == 0)
+                // The labels are changed on the UI thread; an advert closed meanwhile ends the
+                // countdown.
+                try
                 {
-                    if (ApplicationManager.Language.Contains("zh"))
+                    base.Invoke(new Action(() =>
                     {
-                        this.lblSkipEng.Text = "跳过广告    ";
-                        this.lblSkipEng.Font = new Font("Segoe UI", 12f);
-                        this.lblSkipEng.Location = new Point(30, 14);
-                    }
-                    this.lblCountDown.Visible = false;
-                    this.lblSkipEng.Visible = true;
+                        this.lblCountDown.Text = this.dcc + "s";
+                        // At zero the countdown text is replaced by the skip label, shown in
+                        // Chinese when the language contains "zh".
+                        if (this.dcc == 0)
+                        {
+                            if (ApplicationManager.Language.Contains("zh"))
+                            {
+                                this.lblSkipEng.Text = "跳过广告    ";
+                                this.lblSkipEng.Font = new Font("Segoe UI", 12f);
+                                this.lblSkipEng.Location = new Point(30, 14);
+                            }
+                            this.lblCountDown.Visible = false;
+                            this.lblSkipEng.Visible = true;
+                        }
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
                 }
             }
         }
@@ -396,13 +407,15 @@ namespace DallaRex.Controls
 
         private void picClose_Click(object sender, EventArgs e)
         {
+            // Runs before the control is removed, so Parent is still set for the form check in
+            // closeAdvert.
+            this.closeAdvert();
             this.Visible = false;
             if (this.Parent != null && this.Parent.Controls != null && (bool)this.Parent.Controls.Contains(this))
             {
                 this.Parent.Controls.Remove(this);
             }
             this.Dispose(true);
-            this.closeAdvert();
         }
         private void closeAdvert()
         {
@@ -458,8 +471,8 @@ namespace DallaRex.Controls
 
             try
             {
-                // The click event fires only when the service call returns true; exceptions go to
-                // the caller.
+                // The click event fires only when the service call returns true. Callers do not
+                // await the report, so a failure is logged here.
                 if (await AdvertService.installStatusAdvert(this.advertplace.AdvertPlaceKey, this.advert.AdvertKey, this.advert.AdvertResourceId, AdvertManager.DetectInstall(this.advert.pfnName)))
                 {
                     AdvertManager.FireClickAdvertEvents(string.Concat(new string[]
@@ -474,9 +487,9 @@ namespace DallaRex.Controls
                     }));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                ErrorLog.ErrorInfo(ex, "ClickAdvertEx");
             }
         }
 
@@ -498,6 +511,10 @@ namespace DallaRex.Controls
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing && this.control != null)
+            {
+                this.control.Resize -= new EventHandler(this.Control_Resize);
             }
             base.Dispose(disposing);
         }

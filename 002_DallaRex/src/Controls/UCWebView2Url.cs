@@ -152,18 +152,20 @@ namespace DallaRex.Controls
             }
             catch (Exception exp)
             { 
-                
+                // Without the WebView2 runtime the advert stays blank; the log tells why.
+                ErrorLog.ErrorInfo(exp, "WebView2InitializeAsyncEx");
             }
         }
 
         /// <summary>
         /// Every successful navigation, including those made by rotation, counts as one view. It
         /// resets rotationTime to RefreshTime and starts a new rotation thread. A RefreshTime of 0
-        /// or less means the loop never runs, so the ad does not rotate.
+        /// or less means the loop never runs, so the ad does not rotate. A page that navigates by
+        /// itself while a rotation is counting starts no second one.
         /// </summary>
         private void webView21_NavigationCompleted(object sender, CoreWebView2NavigationCompletedEventArgs e)
         {
-            if (e.IsSuccess)
+            if (e.IsSuccess && this.rotationTime <= 0)
             {
                 Service.AdvertService.showAdvert(this.advertplace.AdvertPlaceKey, this.advert.AdvertKey, this.advert.AdvertResourceId);
                 this.rotationTime = this.advertplace.RefreshTime;
@@ -227,25 +229,35 @@ namespace DallaRex.Controls
            
             // Runs on a background thread. After each second the label shows the remaining count,
             // so "4s" appears one second after "5s". At 0 the counter hides and the skip label
-            // shows.
+            // shows. The labels are changed on the UI thread; an ad closed meanwhile ends the
+            // countdown.
             while (this.dcc > 0)
             {
                 dcc--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;
-                this.lblCountDown.Text = dcc.ToString() + "s";             
-                if (dcc == 0)
+                try
                 {
-                    // Chinese UI languages get their own skip text, with a smaller font and a
-                    // shifted position.
-                    if (ApplicationManager.Language.Contains("zh"))
+                    this.Invoke(new Action(() =>
                     {
-                        this.lblSkipEng.Text = "跳过广告    ";
-                        this.lblSkipEng.Font = new System.Drawing.Font("Segoe UI", 12F);
-                        this.lblSkipEng.Location = new Point(30,14);
-                    }
-                    this.lblCountDown.Visible = false;
-                    this.lblSkipEng.Visible = true;
+                        this.lblCountDown.Text = dcc.ToString() + "s";             
+                        if (dcc == 0)
+                        {
+                            // Chinese UI languages get their own skip text, with a smaller font and a
+                            // shifted position.
+                            if (ApplicationManager.Language.Contains("zh"))
+                            {
+                                this.lblSkipEng.Text = "跳过广告    ";
+                                this.lblSkipEng.Font = new System.Drawing.Font("Segoe UI", 12F);
+                                this.lblSkipEng.Location = new Point(30,14);
+                            }
+                            this.lblCountDown.Visible = false;
+                            this.lblSkipEng.Visible = true;
+                        }
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
                 }
             }
 
@@ -273,30 +285,40 @@ namespace DallaRex.Controls
             {
                 this.rotationTime--;
                 Thread.Sleep(1000);
-                Control.CheckForIllegalCrossThreadCalls = false;               
                 if (rotationTime == 0)
                 {
                     CountdownFunction();
-                   Advertplace ad = await Service.AdvertService.loadAdvert(advertplace.AdvertPlaceKey, false);
-                   this.advertplace = ad;
-                    if (this.CoupletType == 2)
+                    try
                     {
-                        this.advert = ad.Advert2;
-                    }
-                    else
-                    {
-                        this.advert = ad.Advert1;
-                    }                   
-                    // Navigation is marshalled to the UI thread that owns CoreWebView2. While
-                    // hidden, the new advert is stored but not loaded, so NavigationCompleted does
-                    // not fire and rotation stops.
-                    if (this.Visible)
-                    {
+                        Advertplace ad = await Service.AdvertService.loadAdvert(advertplace.AdvertPlaceKey, false);
+                        this.advertplace = ad;
+                        if (this.CoupletType == 2)
+                        {
+                            this.advert = ad.Advert2;
+                        }
+                        else
+                        {
+                            this.advert = ad.Advert1;
+                        }                   
+                        // Navigation is marshalled to the UI thread that owns CoreWebView2, and its
+                        // NavigationCompleted starts the next rotation, so this one ends. While
+                        // hidden, the new advert is stored but not loaded, so NavigationCompleted
+                        // does not fire and rotation stops.
+                        if (this.Visible)
+                        {
                       
-                        this.Invoke(new Action(() => {
+                            this.Invoke(new Action(() => {
 
-                            this.webView21.CoreWebView2.Navigate(advert.Source);
-                        }));
+                                this.webView21.CoreWebView2.Navigate(advert.Source);
+                            }));
+                            return;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // No reply, or the ad closed meanwhile: the rotation ends.
+                        ErrorLog.ErrorInfo(ex, "RotationEx");
+                        return;
                     }
                 }              
             }
@@ -500,7 +522,8 @@ namespace DallaRex.Controls
             }
             catch (Exception exp)
             {
-                throw;
+                // Runs unawaited on a pool thread, so a failure is logged, not thrown.
+                ErrorLog.ErrorInfo(exp, "ClickAdvertEx");
             }
         }
 
@@ -541,6 +564,10 @@ namespace DallaRex.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && control != null)
+            {
+                control.Resize -= Control_Resize;
             }
             base.Dispose(disposing);
         }

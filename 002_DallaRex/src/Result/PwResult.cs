@@ -27,7 +27,7 @@ namespace DallaRex.Result
             string[] arr = para.Split(',');
             if (arr.Length >= 2)
             {
-                this.Reward = Double.Parse(arr[1]);
+                this.Reward = Double.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture);
                 this.CustomerKey = arr[0];
                 this.Result = "success";
             }

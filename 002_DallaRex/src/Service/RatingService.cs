@@ -35,7 +35,8 @@ namespace DallaRex.Service
 
             var xmlString = await HttpXmlRequest.GetResponseAsync(requestData);
 
-            if (Convert.ToInt64(xmlString) > 0)
+            long count;
+            if (long.TryParse(xmlString, out count) && count > 0)
             {
                 return true;
             }

@@ -19,8 +19,7 @@ namespace DallaRex.Tools
         public static async Task<XmlElement> GetAsync(HttpRequestData httpRequestData)
         {
             HttpRequestData httpData = httpRequestData;
-            // GetRequest returns "" rather than null on any failure, so the marker search below
-            // finds nothing and LoadXml then throws.
+            // A failed request throws from GetRequest with its own error.
             string response = await GetRequest(httpRequestData);
          
             XmlDocument doc = new XmlDocument();
@@ -47,7 +46,7 @@ namespace DallaRex.Tools
                     else
                     {
                         MessageBox.Show(error);
-                        ErrorLog.ErrorInfo(string.Format("Http请求错误=" + error + "\n"));
+                        ErrorLog.ErrorInfo("Http请求错误=" + error + "\n");
                         return null;
                     }
                 }
@@ -57,7 +56,7 @@ namespace DallaRex.Tools
                 doc.LoadXml(response);
                 if (response.Contains("AdUnit"))
                 {
-                    ErrorLog.ErrorInfo(string.Format("广告单元信息=\n" + response));
+                    ErrorLog.ErrorInfo("广告单元信息=\n" + response);
                 }
             }
             catch (Exception ex)
@@ -69,7 +68,7 @@ namespace DallaRex.Tools
                     // detail.
                     errorMsg = ex.Message;
                 }
-                ErrorLog.ErrorInfo(string.Format("ErrorMessage=" + errorMsg));
+                ErrorLog.ErrorInfo("ErrorMessage=" + errorMsg);
                 throw new Exception(errorMsg);
             }
             return doc.DocumentElement;
@@ -87,30 +86,31 @@ namespace DallaRex.Tools
                 // This sets the protocol for the whole process, so every later connection is
                 // limited to TLS 1.2.
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-                HttpClient httpClient = new HttpClient();
-                // The key is read on every request, so the retry after SetupAsync sends whatever
-                // AppKey holds at that moment.
-                httpClient.DefaultRequestHeaders.Add("appkey", ApplicationManager.AppKey);
-                var uri = httpRequestData.CreateUri();
-                if (uri.ToString().Contains("/pay/microsoft/verify/"))
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    ErrorLog.ErrorDebug(uri.ToString());
-                }
-                else
-                {
-                    ErrorLog.ErrorInfo(uri.ToString());
-                }
-                var response = await httpClient.GetAsync(uri);
-                if (response.IsSuccessStatusCode)
-                {
+                    // The key is read on every request, so the retry after SetupAsync sends whatever
+                    // AppKey holds at that moment.
+                    httpClient.DefaultRequestHeaders.Add("appkey", ApplicationManager.AppKey);
+                    var uri = httpRequestData.CreateUri();
+                    if (uri.ToString().Contains("/pay/microsoft/verify/"))
+                    {
+                        ErrorLog.ErrorDebug(uri.ToString());
+                    }
+                    else
+                    {
+                        ErrorLog.ErrorInfo(uri.ToString());
+                    }
+                    var response = await httpClient.GetAsync(uri);
+                    response.EnsureSuccessStatusCode();
                     return await response.Content.ReadAsStringAsync();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A network failure or a non-success status reaches the caller as itself.
+                ErrorLog.ErrorInfo(ex, "HttpRequest");
+                throw;
             }
-            // Any exception or non-success status ends up here as an empty string.
-            return "";
         }
 
         public static async Task<string> GetLanguageAsync(HttpRequestData httpRequestData)

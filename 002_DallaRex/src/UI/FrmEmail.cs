@@ -85,6 +85,8 @@ namespace DallaRex.UI
 
 		private string savePwd;
 
+		private ToolTip toolTip;
+
 		protected override CreateParams CreateParams
 		{
 			get
@@ -156,6 +158,8 @@ namespace DallaRex.UI
 				llbPrivacy.Location = new Point(cbxAgree.Location.X + cbxAgree.Size.Width, cbxAgree.Location.Y);
 			}
 			labelAgree(llbPrivacy, LanguageInfo.UserAgreement);
+			// The designer subscribes the handler already; each call keeps it to one.
+			llbPrivacy.LinkClicked -= llbPrivacy_LinkClicked;
 			llbPrivacy.LinkClicked += llbPrivacy_LinkClicked;
 		}
 
@@ -274,13 +278,21 @@ namespace DallaRex.UI
 		private void LabelControl(string text, out SizeF size)
 		{
 			size = default(SizeF);
-			Graphics graphics = CreateGraphics();
-			size = graphics.MeasureString(text, new Font("Segoe UI", 10f * WinScaling));
+			using (Graphics graphics = CreateGraphics())
+			using (Font font = new Font("Segoe UI", 10f * WinScaling))
+			{
+				size = graphics.MeasureString(text, font);
+			}
 		}
 
 		private void labelAgree(Control control, string text)
 		{
-			SizeF sizeF = CreateGraphics().MeasureString(text, new Font("Segoe UI", 10f * WinScaling));
+			SizeF sizeF;
+			using (Graphics graphics = CreateGraphics())
+			using (Font font = new Font("Segoe UI", 10f * WinScaling))
+			{
+				sizeF = graphics.MeasureString(text, font);
+			}
 			// The available width assumes a right margin equal to the checkbox's left offset. Text
 			// wider than that gets a two-line, 40 px scaled label at the full available width.
 			int num = base.Width - llbPrivacy.Location.X - cbxAgree.Location.X;
@@ -342,7 +354,13 @@ namespace DallaRex.UI
 		{
 			// The text is measured with an unscaled 10 pt font against a scaled 421 px limit.
 			// Wider text gets a two-line height.
-			if (CreateGraphics().MeasureString(text, new Font("Segoe UI", 10f)).Width > (float)((int)(421f * WinScaling)))
+			SizeF sizeF;
+			using (Graphics graphics = CreateGraphics())
+			using (Font font = new Font("Segoe UI", 10f))
+			{
+				sizeF = graphics.MeasureString(text, font);
+			}
+			if (sizeF.Width > (float)((int)(421f * WinScaling)))
 			{
 				control.Height = (int)(40f * WinScaling);
 			}
@@ -452,8 +470,8 @@ namespace DallaRex.UI
 				{
 					NoticeOption(LanguageInfo.NoticeInfo007);
 				}
-				SignInAsync(saveName, savePwd);
-				Close();
+				// SignInAsync closes the form once signed in, or shows why not.
+				await SignInAsync(saveName, savePwd);
 			}
 			else
 			{
@@ -475,15 +493,24 @@ namespace DallaRex.UI
 
 		private void CountdownOneMin()
 		{
-			// Shows "59s" down to "1s" at one-second steps. At zero, CountdownFunction restores
-			// the button text on the UI thread.
+			// Shows "59s" down to "1s" at one-second steps, on the UI thread; a closed form is
+			// left alone. At zero, CountdownFunction restores the button text on the UI thread.
 			int num = 60;
 			while (num > 0)
 			{
 				num--;
 				Thread.Sleep(1000);
-				Control.CheckForIllegalCrossThreadCalls = false;
-				btnCode.Text = num + "s";
+				if (btnCode.IsHandleCreated)
+				{
+					try
+					{
+						Invoke(new Action(() => btnCode.Text = num + "s"));
+					}
+					catch (InvalidOperationException)
+					{
+						// Closed while the call was on its way.
+					}
+				}
 				if (num == 0)
 				{
 					CountdownFunction();
@@ -607,6 +634,7 @@ namespace DallaRex.UI
 			{
 				txtName.Text = "";
 			}
+			txtName.LostFocus -= txtName_LostFocus;
 			txtName.LostFocus += txtName_LostFocus;
 		}
 
@@ -624,6 +652,7 @@ namespace DallaRex.UI
 			{
 				txtPassword.Text = "";
 			}
+			txtPassword.LostFocus -= txtPassword_LostFocus;
 			txtPassword.LostFocus += txtPassword_LostFocus;
 		}
 
@@ -682,7 +711,7 @@ namespace DallaRex.UI
 
 		private void pictureBox5_MouseHover(object sender, EventArgs e)
 		{
-			ToolTip toolTip = new ToolTip();
+			toolTip = toolTip ?? new ToolTip();
 			toolTip.AutoPopDelay = 5000;
 			toolTip.InitialDelay = 500;
 			toolTip.ReshowDelay = 500;
@@ -713,6 +742,7 @@ namespace DallaRex.UI
 				}
 				e.DrawBackground();
 				e.Graphics.DrawString(itemText, font, brush, new RectangleF((float)e.Bounds.X + num, (float)e.Bounds.Y + num2, e.Bounds.Width, e.Bounds.Height), StringFormat.GenericDefault);
+				brush.Dispose();
 				e.DrawFocusRectangle();
 			}
 		}
@@ -754,6 +784,10 @@ namespace DallaRex.UI
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && toolTip != null)
+			{
+				toolTip.Dispose();
 			}
 			base.Dispose(disposing);
 		}

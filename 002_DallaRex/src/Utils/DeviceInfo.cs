@@ -116,8 +116,9 @@ namespace DallaRex.Utils
             string sBoardID = "";
             try
             {
-                var oMClass = new System.Management.ManagementClass("Win32_BaseBoard");
-                foreach (var oM in oMClass.GetInstances())
+                using (var oMClass = new System.Management.ManagementClass("Win32_BaseBoard"))
+                using (var instances = oMClass.GetInstances())
+                foreach (var oM in instances)
                 {
                     sBoardID = oM.Properties["SerialNumber"].Value.ToString();
                     // Only the first base board instance is used; a null SerialNumber throws and
@@ -139,10 +140,11 @@ namespace DallaRex.Utils
             String biosSerialNumber = "";
             try
             {
-                System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_BIOS");
+                using (System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_BIOS"))
+                using (var instances = mc.GetInstances())
                 // No break here, so with several instances the last one's serial wins, unlike the
                 // board and disk readers.
-                foreach (System.Management.ManagementBaseObject mo in mc.GetInstances())
+                foreach (System.Management.ManagementBaseObject mo in instances)
                 {
                     biosSerialNumber = mo.Properties["SerialNumber"].Value.ToString();
                 }
@@ -165,9 +167,10 @@ namespace DallaRex.Utils
             string cpuInfo = string.Empty;//cpu序列号 
             try
             {
-                System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_Processor");
+                using (System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_Processor"))
+                using (var instances = mc.GetInstances())
                 // Without a break the last processor's ProcessorId is kept on multi-CPU machines.
-                foreach (System.Management.ManagementBaseObject mo in mc.GetInstances())
+                foreach (System.Management.ManagementBaseObject mo in instances)
                 {
                     //获取CPU序列号
                     cpuInfo = mo.Properties["ProcessorId"].Value.ToString();
@@ -188,8 +191,9 @@ namespace DallaRex.Utils
             string sharedisk = "";
             try
             {
-                var oMClass = new System.Management.ManagementClass("Win32_DiskDrive");
-                foreach (var oM in oMClass.GetInstances())
+                using (var oMClass = new System.Management.ManagementClass("Win32_DiskDrive"))
+                using (var instances = oMClass.GetInstances())
+                foreach (var oM in instances)
                 {
                     sharedisk = oM.Properties["SerialNumber"].Value.ToString();
                     // Only the first disk drive enumerated is used, so adding or reordering drives
@@ -211,9 +215,9 @@ namespace DallaRex.Utils
             string macaddress = "";
             try
             {
-                var oMClass = new System.Management.ManagementClass("Win32_NetworkAdapterConfiguration");
-
-                foreach (var oM in oMClass.GetInstances())
+                using (var oMClass = new System.Management.ManagementClass("Win32_NetworkAdapterConfiguration"))
+                using (var instances = oMClass.GetInstances())
+                foreach (var oM in instances)
                 {
                     if ((bool)oM["IPEnabled"])
                     {
@@ -343,9 +347,9 @@ namespace DallaRex.Utils
                 {
                     // A null nonce requests the token without binding it to a server challenge.
                     HardwareToken hwToken = HardwareIdentification.GetPackageSpecificToken(null);
-                    MessageBox.Show(hwToken.ToString());
+                    ErrorLog.ErrorDebug(hwToken.ToString());
                     IBuffer hwId = hwToken.Id;
-                    MessageBox.Show(hwToken.Id.ToString());
+                    ErrorLog.ErrorDebug(hwToken.Id.ToString());
                     using (DataReader dr = DataReader.FromBuffer(hwId))
                     {
                         // The buffer is copied out in full and rendered as dash-separated hex

@@ -383,10 +383,12 @@ namespace DallaRex.Utils
                     {
                         byte[] bytes = new byte[buffer.Length];
                         dataReader.ReadBytes(bytes);
-                        var sha256 = System.Security.Cryptography.SHA256.Create();
-                        // A 32-byte SHA-256 digest prints as 64 hex digits plus 31 dashes, 95
-                        // characters in total.
-                        result = BitConverter.ToString(sha256.ComputeHash(bytes));
+                        using (var sha256 = System.Security.Cryptography.SHA256.Create())
+                        {
+                            // A 32-byte SHA-256 digest prints as 64 hex digits plus 31 dashes, 95
+                            // characters in total.
+                            result = BitConverter.ToString(sha256.ComputeHash(bytes));
+                        }
                     }
                 }
                 catch (Exception e) { }

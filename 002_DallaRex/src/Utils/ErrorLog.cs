@@ -64,10 +64,11 @@ namespace DallaRex.Utils
                     }
                     else
                     {
-                        StreamWriter mySw = new StreamWriter(strPath);
-                        mySw.WriteLine(msg.ToString());
-                        mySw.Flush();
-                        mySw.Close();
+                        using (StreamWriter mySw = new StreamWriter(strPath))
+                        {
+                            mySw.WriteLine(msg.ToString());
+                            mySw.Flush();
+                        }
                     }
                 }
                 catch (Exception e) { }

@@ -25,11 +25,12 @@ namespace DallaRex.Utils
                 request.Method = "GET";
                 request.UserAgent = "MSIE";
                 request.ContentType = "application/x-www-form-urlencoded";
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
-                string retString = myStreamReader.ReadToEnd();
-                response.Close();
-                return retString;
+                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                using (StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8))
+                {
+                    string retString = myStreamReader.ReadToEnd();
+                    return retString;
+                }
             }
             catch (Exception)
             {

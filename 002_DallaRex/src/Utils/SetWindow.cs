@@ -10,9 +10,10 @@ namespace DallaRex.Utils
         public static void SetWindowRegion(Control control)
         {
             control.Region = null;
-            GraphicsPath oPath= new GraphicsPath();
-            oPath = GetRoundedRectPath(new Rectangle(0, 0, control.Width, control.Height), 30);
-            control.Region = new Region(oPath);
+            using (GraphicsPath oPath = GetRoundedRectPath(new Rectangle(0, 0, control.Width, control.Height), 30))
+            {
+                control.Region = new Region(oPath);
+            }
         }
 
         //生成圆角矩形路径
@@ -58,7 +59,11 @@ namespace DallaRex.Utils
         //获取当前缩放比
         public static float GetWinScaling(Control frm)
         {
-            int dpi = (int)frm.CreateGraphics().DpiX;
+            int dpi;
+            using (Graphics graphics = frm.CreateGraphics())
+            {
+                dpi = (int)graphics.DpiX;
+            }
             if (dpi==96)
             {
                 return 1.0f;

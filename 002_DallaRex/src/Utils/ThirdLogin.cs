@@ -128,8 +128,11 @@ namespace DallaRex.Utils{
         {
             using (Stream input = HttpWebRequest.Create(url).GetResponse().GetResponseStream())
             {
-                
-                image = Image.FromStream(input);
+                // The image reads its stream for as long as it lives, so it gets a copy that
+                // stays open.
+                MemoryStream copy = new MemoryStream();
+                input.CopyTo(copy);
+                image = Image.FromStream(copy);
             }
         }
 

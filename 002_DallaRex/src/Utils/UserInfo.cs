@@ -61,10 +61,8 @@ namespace DallaRex.Utils
             if(File.Exists(path))
             {
 
-                Decrypt(path);
-                // 加载xml文件
-                XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.Load(path);
+                // 加载xml文件，只在内存中解密
+                XmlDocument xmlDoc = Decrypt(path);
 
                 // 获取根元素节点
                 XmlElement xmlElem = (XmlElement)xmlDoc.SelectSingleNode("User");
@@ -78,7 +76,6 @@ namespace DallaRex.Utils
                 BindPhone = xmlElem.GetAttribute("BindPhone");
 
                 BindEmail = xmlElem.GetAttribute("BindEmail");
-                Encrypt(path);
             }
             else
             {
@@ -144,10 +141,8 @@ namespace DallaRex.Utils
             if (File.Exists(pathLanguage))
             {
 
-                Decrypt(pathLanguage);
-                // 加载xml文件
-                XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.Load(pathLanguage);
+                // 加载xml文件，只在内存中解密
+                XmlDocument xmlDoc = Decrypt(pathLanguage);
 
                 // 获取根元素节点
                 XmlElement xmlElem = (XmlElement)xmlDoc.SelectSingleNode("Language");
@@ -200,8 +195,8 @@ namespace DallaRex.Utils
             Encrypt(pathLanguage);
         }
 
-        //解密
-        public void Decrypt(string filename)
+        //解密，返回解密后的文档，文件不变
+        public XmlDocument Decrypt(string filename)
         {
             // 创建XmlDocument对象
             XmlDocument doc = new XmlDocument();
@@ -210,7 +205,7 @@ namespace DallaRex.Utils
             // 找到数据节点
             XmlElement element = doc.GetElementsByTagName("EncryptedData")[0] as XmlElement;
             if (element == null)
-                return;
+                return doc;
             EncryptedData encryptedData = new EncryptedData();
             encryptedData.LoadXml(element);//EncryptedData类用于对数据进行加密，支持对元素、元素内容和数据流进行加密和解密。
 
@@ -225,7 +220,7 @@ namespace DallaRex.Utils
             //解密后的数据替换原有的数据节点
             encryptedXml.ReplaceData(element, decrypted);
 
-            doc.Save(filename);
+            return doc;
         }
 
         //加密

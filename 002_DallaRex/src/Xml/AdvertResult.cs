@@ -41,7 +41,8 @@ namespace DallaRex.Xml
                     url = MarketStoreUrl;
                 }
             }
-            if (url.Contains("?"))
+            // With neither link given, url is null and the cid starts the query.
+            if (url != null && url.Contains("?"))
             {
                 url += @"&cid=ad-" + advertPlaceKey + ":" + AdvertKey + ":" + AdvertResourceId;
             }else

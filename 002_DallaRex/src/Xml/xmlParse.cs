@@ -414,7 +414,8 @@ namespace DallaRex.Xml
             return singIn;
         }
         /// <summary>
-        /// On an exception after the Error check, Result becomes "fail" but IsComplete stays 1.
+        /// On an exception after the Error check, such as a missing Id or Token, Result becomes
+        /// "fail" and IsComplete 0.
         /// </summary>
         internal static PhoneSignIn ParsePhoneLogin(XmlElement root)
         {
@@ -438,6 +439,7 @@ namespace DallaRex.Xml
             catch
             {
                 singIn.Result = "fail";
+                singIn.IsComplete = 0;
             }
             return singIn;
         }

@@ -124,9 +124,9 @@ namespace JalviTo.Module.Assi.Controls
             SetBrowserFeatureControlKey("FEATURE_AJAX_CONNECTIONEVENTS", fileName,1);
             SetBrowserFeatureControlKey("FEATURE_ENABLE_CLIPCHILDREN_OPTIMIZATION", fileName, 1);
             SetBrowserFeatureControlKey("FEATURE_MANAGE_SCRIPT_CIRCULAR_REFS", fileName, 1);
-            SetBrowserFeatureControlKey("FEATURE_DOMSTORAGE ", fileName, 1);
-            SetBrowserFeatureControlKey("FEATURE_GPU_RENDERING ", fileName, 1);
-            SetBrowserFeatureControlKey("FEATURE_IVIEWOBJECTDRAW_DMLT9_WITH_GDI  ", fileName, 0);
+            SetBrowserFeatureControlKey("FEATURE_DOMSTORAGE", fileName, 1);
+            SetBrowserFeatureControlKey("FEATURE_GPU_RENDERING", fileName, 1);
+            SetBrowserFeatureControlKey("FEATURE_IVIEWOBJECTDRAW_DMLT9_WITH_GDI", fileName, 0);
             SetBrowserFeatureControlKey("FEATURE_DISABLE_LEGACY_COMPRESSION", fileName, 1);
             SetBrowserFeatureControlKey("FEATURE_LOCALMACHINE_LOCKDOWN", fileName, 0);
             SetBrowserFeatureControlKey("FEATURE_BLOCK_LMZ_OBJECT", fileName, 0);
@@ -142,7 +142,7 @@ namespace JalviTo.Module.Assi.Controls
             SetBrowserFeatureControlKey("FEATURE_WEBOC_MOVESIZECHILD", fileName, 1);
             SetBrowserFeatureControlKey("FEATURE_ADDON_MANAGEMENT", fileName, 0);
             SetBrowserFeatureControlKey("FEATURE_WEBSOCKET", fileName, 1);
-            SetBrowserFeatureControlKey("FEATURE_WINDOW_RESTRICTIONS ", fileName, 0);
+            SetBrowserFeatureControlKey("FEATURE_WINDOW_RESTRICTIONS", fileName, 0);
             SetBrowserFeatureControlKey("FEATURE_XMLHTTP", fileName, 1); 
         }
         /// <summary>

@@ -220,10 +220,13 @@ namespace JalviTo.Module.Assi.Controls
 
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the form, so it and the page in its browser survive and can be
-            // shown again.
-            e.Cancel = true;
-            this.Hide();
+            // A user's close only hides the form, so it and the page in its browser survive and
+            // can be shown again; a shutdown or an application exit closes it.
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
         }
 
         private async void btnTest_Click_1(object sender, EventArgs e)

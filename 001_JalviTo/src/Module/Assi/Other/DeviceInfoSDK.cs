@@ -70,6 +70,7 @@ namespace JalviTo.Module.Assi.Other
             sb.Append("" + "\"" + "DeviceId" + "\":\"" + DeviceId + "\",");
             sb.Append("" + "\"" + "SDKVersion" + "\":\"" + SDKVersion + "\",");
             sb.Append("" + "\"" + "OSName" + "\":\"" + OSName + "\",");
+            sb.Append("" + "\"" + "OSVersion" + "\":\"" + OSVersion + "\",");
             sb.Append("" + "\"" + "AppPlatformVersion" + "\":\"" + AppPlatformVersion + "\",");
             sb.Append("" + "\"" + "Region" + "\":\"" + Region + "\",");
             sb.Append("" + "\"" + "Language" + "\":\"" + Language + "\",");
@@ -420,6 +421,7 @@ namespace JalviTo.Module.Assi.Other
             deviceInfoStruct.PackageName = PackageName;
             string advertisingId = AdvertisingId;
             deviceInfoStruct.AdvertisingId = AdvertisingId;
+            deviceInfoStruct.Sdkflag = Sdkflag;
             // Waits synchronously on the async Store lookup.
             string cid = GetCid().GetAwaiter().GetResult();
             deviceInfoStruct.Cid = cid;

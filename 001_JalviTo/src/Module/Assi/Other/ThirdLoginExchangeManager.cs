@@ -32,11 +32,11 @@ namespace JalviTo.Module.Assi.Other
         {
             if (message.Contains("success"))
             {
-                wf.OnThirdLoginResult(true);
-                wf.CloseWebbrowser();
+                wf?.OnThirdLoginResult(true);
+                wf?.CloseWebbrowser();
             }
             else
-                wf.OnThirdLoginResult(false);   
+                wf?.OnThirdLoginResult(false);   
         }
         
     }
