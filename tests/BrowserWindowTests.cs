@@ -36,12 +36,18 @@ namespace DallaRex.Tests
                 main.LoadUrl("about:blank");
                 Rectangle screen = Screen.PrimaryScreen.Bounds;
                 Assert.Equal(new Rectangle((screen.Width - 400) / 2, (screen.Height - 300) / 2, 400, 300), main.Bounds);
-                Assert.IsType<ThirdLoginExchangeManager>(main.getWebview().ObjectForScripting);
+                // The page's window.external: this window has no third-party sign-in to tell.
+                ((ThirdLoginExchangeManager)main.getWebview().ObjectForScripting).notify("success");
                 main.Close();
                 Assert.False(main.Visible);
                 Assert.False(main.IsDisposed);
                 main.ShowEx();
                 Assert.True(main.Visible);
+
+                // Windows shutting down, or the application exiting, closes it for real.
+                FormClosingEventArgs exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+                typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { exit });
+                Assert.False(exit.Cancel);
             });
         }
 

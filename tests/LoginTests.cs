@@ -66,7 +66,20 @@ namespace DallaRex.Tests
                 typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(phoneWay, new object[] { EventArgs.Empty });
 
                 Form email = await Window<FrmEmail>();
-                sentTo = await SendCode(email, phone);
+                // The code button counts down on the UI thread: with the check on, a change from
+                // another thread would throw.
+                bool check = Control.CheckForIllegalCrossThreadCalls;
+                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    sentTo = await SendCode(email, phone);
+                    await Platform.Until(() => Find<Button>(email, "btnCode").Text == "59s");
+                    Assert.True(Control.CheckForIllegalCrossThreadCalls);
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = check;
+                }
                 Type(email, "txtPassword", PlatformServer.Codes[sentTo]);
                 Click(email, "btnBindAndLogin");
             });
@@ -90,6 +103,28 @@ namespace DallaRex.Tests
 
             Assert.Equal(account, logins.Single().UserName);
             Assert.Equal(address, (await ILogin.SignInAsync(account, Password)).BindEmail);
+        }
+
+        [Fact]
+        public void BoundButNotSignedInKeepsTheFormWithItsNotice()
+        {
+            string account = NewName("nosign");
+            Form email = null;
+            List<LoginResult> logins = Run(0, account, async () =>
+            {
+                Form f = await Window<FrmSecondLogin>();
+                f.Close();
+                // The saved password no longer signs in (changed elsewhere) once the binding is done.
+                email = new FrmEmail(true, false, account, "changed-pass") { MdiParent = FormShow.frmMdi };
+                email.Show();
+                Type(email, "txtPassword", PlatformServer.Codes[await SendCode(email, account + "@example.com")]);
+                Click(email, "btnBindAndLogin");
+                await Platform.Until(() => Find<Label>(email, "lblNotice").Text == LanguageInfo.NoticeInfo002);
+                Assert.False(email.IsDisposed);
+                Assert.True(email.Visible);
+            }, () => true);
+
+            Assert.Empty(logins);
         }
 
         [Theory]

@@ -1,6 +1,10 @@
 using DallaRex.Interface;
 using DallaRex.Result;
+using DallaRex.Tools;
+using DallaRex.Tools.Http;
+using Stubs.Server;
 using System;
+using System.Net.Http;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -25,6 +29,9 @@ namespace DallaRex.Tests
             try
             {
                 await ApplicationManager.SetupAsync(Platform.AppKey);
+                // Set up once the call returns: both init events have come.
+                Assert.True(init.Task.IsCompleted);
+                Assert.True(second.Task.IsCompleted);
                 InitResult result = await init.Task;
                 Assert.True(result.IsCompleted);
                 Assert.Equal(0, result.ErrorCode);
@@ -45,6 +52,15 @@ namespace DallaRex.Tests
                 ApplicationManager.SecondInitCompleteEvents -= onSecond;
                 ApplicationManager.PushUriEvents -= onPush;
             }
+        }
+
+        [Fact]
+        public async Task FailedRequestReachesTheCallerAsItsOwnError()
+        {
+            Platform.Start();
+            HttpRequestData missing = new HttpRequestData(PlatformServer.Url + "/no-such-path");
+            await Assert.ThrowsAsync<HttpRequestException>(() => HttpXmlRequest.GetResponseAsync(missing));
+            await Assert.ThrowsAsync<HttpRequestException>(() => HttpXmlRequest.GetLanguageAsync(missing));
         }
 
         [Fact]

@@ -25,6 +25,8 @@ namespace DallaRex.Tests
             Assert.Equal(info.Language, back.Language);
             Assert.Equal(info.ViewWidth, back.ViewWidth);
             Assert.Equal(info.Packageversion, back.Packageversion);
+            Assert.Equal("2", info.Sdkflag);
+            Assert.Equal("2", back.Sdkflag);
         }
 
         [Fact]
@@ -41,10 +43,12 @@ namespace DallaRex.Tests
 
             UserInfo.Instance.Account = null;
             UserInfo.Instance.Password = null;
+            byte[][] saved = files.Select(File.ReadAllBytes).ToArray();
             UserInfo.Instance.ReadXml();
             Assert.Equal("saved-player", UserInfo.Instance.Account);
             Assert.Equal("secret-pass", UserInfo.Instance.Password);
-            Assert.DoesNotContain(files, f => File.ReadAllText(f).Contains("saved-player"));
+            // Read in memory: the file is never written back, plain or again encrypted.
+            Assert.Equal(saved, files.Select(File.ReadAllBytes).ToArray());
         }
 
         [Fact]
