@@ -242,8 +242,8 @@ namespace DallaRex.Controls
                         this.lblCountDown.Text = dcc.ToString() + "s";             
                         if (dcc == 0)
                         {
-                            // Chinese UI languages get their own skip text, with a smaller font and a
-                            // shifted position.
+                            // Chinese UI languages get their own skip text, with a smaller font
+                            // and a shifted position.
                             if (ApplicationManager.Language.Contains("zh"))
                             {
                                 this.lblSkipEng.Text = "跳过广告    ";

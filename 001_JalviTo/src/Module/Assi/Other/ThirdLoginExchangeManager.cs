@@ -26,7 +26,8 @@ namespace JalviTo.Module.Assi.Other
 
         /// <summary>
         /// Any message containing "success" reports success and closes the browser. Any other
-        /// message reports failure.
+        /// message reports failure. Without a sign-in window (the browser shell's page) there is
+        /// nobody to tell.
         /// </summary>
         void OnScriptNotify(string message)
         {
