@@ -15,7 +15,7 @@ namespace DallaRex.UI
 
         }
 
-        private static readonly object _obj = new object();
+        private static readonly object _lock = new object();
 
         private static AdFormShow _instance;
 
@@ -25,7 +25,7 @@ namespace DallaRex.UI
             {
                 if (_instance == null)
                 {
-                    lock (_obj)
+                    lock (_lock)
                     {
                         if (_instance == null)
                         {

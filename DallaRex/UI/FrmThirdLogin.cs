@@ -40,9 +40,9 @@ namespace DallaRex.UI
             };
         }
 
-        public void OnThirdLoginResult(bool b)
+        public void OnThirdLoginResult(bool succeeded)
         {
-            if (b)
+            if (succeeded)
             {
                 ApplicationManager.FireLoginCompleteEvents(new LoginResult { Result = "success", Token = ApplicationManager.Token });
             }
