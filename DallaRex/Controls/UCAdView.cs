@@ -51,7 +51,7 @@ namespace DallaRex.Controls
         /// <summary>
         /// Seconds left before the splash can be skipped.
         /// </summary>
-        private int dcc = 10;
+        private int secondsToSkip = 10;
         /// <summary>
         /// Seconds left until the advert is reloaded. It is set from RefreshTime after each
         /// successful load, and 0 disables refreshing.
@@ -149,12 +149,12 @@ namespace DallaRex.Controls
                 panelSkip.Visible = true;
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
-                lblCountDown.Text = this.dcc + "s";
+                lblCountDown.Text = this.secondsToSkip + "s";
                 // The splash has no close button, only the skip panel. The background thread lets
                 // the process exit while the countdown is still running.
-                Thread args = new Thread(new ThreadStart(CountdownOneMin));
-                args.IsBackground = true;
-                args.Start();
+                Thread countdownThread = new Thread(new ThreadStart(CountdownToSkip));
+                countdownThread.IsBackground = true;
+                countdownThread.Start();
             }
             else if (this.AdType == 5)
             {
@@ -162,10 +162,10 @@ namespace DallaRex.Controls
                 panelSkip.Visible = true;
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
-                lblCountDown.Text = this.dcc + "s";
-                Thread args = new Thread(new ThreadStart(CountdownOneMin));
-                args.IsBackground = true;
-                args.Start();
+                lblCountDown.Text = this.secondsToSkip + "s";
+                Thread countdownThread = new Thread(new ThreadStart(CountdownToSkip));
+                countdownThread.IsBackground = true;
+                countdownThread.Start();
                 this.Dock = DockStyle.Fill;
             }
             else
@@ -213,17 +213,16 @@ namespace DallaRex.Controls
         }
 
         /// <summary>
-        /// Despite their names, height holds the parent's width and width holds its height; every
-        /// branch below uses them that way.
+        /// Places the view in its parent by AdType. isResize is true when the parent has resized.
         /// </summary>
         private void SetLocation(bool isResize)
         {
-            int height = this.ClientParentWidth;
-            int width = this.ClientParentHeight;
+            int parentWidth = this.ClientParentWidth;
+            int parentHeight = this.ClientParentHeight;
             if (control != null)
             {
-                height = control.ClientRectangle.Width;
-                width = control.ClientRectangle.Height;
+                parentWidth = control.ClientRectangle.Width;
+                parentHeight = control.ClientRectangle.Height;
             }
 
             int left;
@@ -233,7 +232,7 @@ namespace DallaRex.Controls
                 // Example: a parent 1280 wide and an ad 300 wide gives left = 490.
                 if (this.pictureLeft1 == 0)
                 {
-                    left = (height - this.AdWidth) / 2;
+                    left = (parentWidth - this.AdWidth) / 2;
                 }
                 else
                 {
@@ -241,7 +240,7 @@ namespace DallaRex.Controls
                 }
                 if (this.pictureTop1 == 0)
                 {
-                    top = (width - this.AdHeight) / 2;
+                    top = (parentHeight - this.AdHeight) / 2;
                 }
                 else
                 {
@@ -254,7 +253,7 @@ namespace DallaRex.Controls
             {
                 if (this.pictureLeft1 == 0)
                 {
-                    left = (height - this.AdWidth) / 2;
+                    left = (parentWidth - this.AdWidth) / 2;
                 }
                 else
                 {
@@ -264,7 +263,7 @@ namespace DallaRex.Controls
                 {
                     // Example: a parent 720 high, an ad 90 high and WinScaling 1.5 give top = 720
                     // - 90 - 15 = 615.
-                    top = width - this.AdHeight - (int)(10 * WinScaling);
+                    top = parentHeight - this.AdHeight - (int)(10 * WinScaling);
                 }
                 else
                 {
@@ -289,7 +288,7 @@ namespace DallaRex.Controls
                     }
                     if (this.pictureTop1 == 0)
                     {
-                        top = (width - this.AdHeight) / 2;
+                        top = (parentHeight - this.AdHeight) / 2;
                     }
                     else
                     {
@@ -304,7 +303,7 @@ namespace DallaRex.Controls
                     int leftRight;
                     if (this.pictureLeft2 == 0)
                     {
-                        leftRight = height - this.AdWidth - (int)(10 * WinScaling);
+                        leftRight = parentWidth - this.AdWidth - (int)(10 * WinScaling);
                     }
                     else
                     {
@@ -312,7 +311,7 @@ namespace DallaRex.Controls
                     }
                     if (this.pictureTop2 == 0)
                     {
-                        topRight = (width - this.AdHeight) / 2;
+                        topRight = (parentHeight - this.AdHeight) / 2;
                     }
                     else
                     {
@@ -327,7 +326,7 @@ namespace DallaRex.Controls
                 // The splash is placed only on resize; its first layout is done in UCAdViewLoad.
                 if (isResize)
                 {
-                    this.Size = new Size(height, width);
+                    this.Size = new Size(parentWidth, parentHeight);
                     pictureBox1.Location = webView21.Location = axWindowsMediaPlayer1.Location = new Point((this.Size.Width - this.AdWidth) / 2, (this.Size.Height - this.AdHeight) / 2);
                 }
             }
@@ -368,18 +367,18 @@ namespace DallaRex.Controls
         /// label appears after ten seconds. The labels are changed on the UI thread; a view closed
         /// meanwhile ends the countdown.
         /// </summary>
-        private void CountdownOneMin()
+        private void CountdownToSkip()
         {
-            while (this.dcc > 0) 
+            while (this.secondsToSkip > 0) 
             {
-                dcc--;
+                secondsToSkip--;
                 Thread.Sleep(1000);
                 try
                 {
                     this.Invoke(new Action(() =>
                     {
-                        lblCountDown.Text = this.dcc + "s";
-                        if (this.dcc == 0)
+                        lblCountDown.Text = this.secondsToSkip + "s";
+                        if (this.secondsToSkip == 0)
                         {
                             // Chinese UI languages get their own text, a smaller font and a shifted
                             // position for the skip label.
@@ -414,7 +413,7 @@ namespace DallaRex.Controls
         /// rotation starts only from the image or web load handlers, so video adverts are never
         /// refreshed.
         /// </summary>
-        private async void CountdownTwentyMin()
+        private async void CountdownToRefresh()
         {
             while (this.rotationTime > 0 && !this.IsDisposed)
             {
@@ -470,9 +469,9 @@ namespace DallaRex.Controls
 
         private void Rotation()
         {
-            Thread HighLightArgs = new Thread(new ThreadStart(CountdownTwentyMin));
-            HighLightArgs.IsBackground = true;
-            HighLightArgs.Start();
+            Thread refreshThread = new Thread(new ThreadStart(CountdownToRefresh));
+            refreshThread.IsBackground = true;
+            refreshThread.Start();
         }
 
         private void Control_Resize(object sender, EventArgs e)
