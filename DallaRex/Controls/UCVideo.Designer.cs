@@ -132,7 +132,7 @@ namespace DallaRex.Controls
             this.Controls.Add(this.axWindowsMediaPlayer1);
             this.Name = "UCVideo";
             this.Size = new System.Drawing.Size(740, 600);
-            this.Load += new System.EventHandler(this.UCPicture_Load);
+            this.Load += new System.EventHandler(this.UCVideo_Load);
             ((System.ComponentModel.ISupportInitialize)(this.picClose)).EndInit();
             this.panel.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.axWindowsMediaPlayer1)).EndInit();

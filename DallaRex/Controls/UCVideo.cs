@@ -28,7 +28,7 @@ namespace DallaRex.Controls
         int pictureTop2;
         int pictureLeft2;
         private int rotationTime;
-        private int dcc = 10;
+        private int secondsToSkip = 10;
         private int playStateChangeCount { get; set; }
         public UCVideo(Control _control, Xml.Advertplace _advertplace, Xml.Advert _advert, int _Couplet, int _pictureLeft1 = 0, int _pictureTop1 = 0, int _pictureLeft2 = 0, int _pictureTop2 = 0)
         {
@@ -48,11 +48,11 @@ namespace DallaRex.Controls
         }
 
         private delegate void Countdown();
-        private void UCPicture_Load(object sender, EventArgs e)
+        private void UCVideo_Load(object sender, EventArgs e)
         {
             this.Width = width;
             this.Height = height;
-            getLocation();
+            SetLocation();
             // The close box shows only when IsCloseBtn is 1. Full-screen types 4 and 5 always hide
             // it below.
             picClose.Visible = advertplace.IsCloseBtn == 1 ? true : false;
@@ -67,14 +67,14 @@ namespace DallaRex.Controls
                 ControlLocation(panel, lblSkipChina);
                 lblSkipEng.Visible = false;
                 ControlLocation(panel, lblSkipEng);
-                // The countdown starts at dcc, 10 seconds, shown as "10s".
-                lblCountDown.Text = this.dcc.ToString() + "s";
+                // The countdown starts at secondsToSkip, 10 seconds, shown as "10s".
+                lblCountDown.Text = this.secondsToSkip.ToString() + "s";
                 lblCountDown.Size = panel.Size;
                 lblCountDown.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
                 // The countdown panel sits 170 scaled pixels in from the right edge and 30 down.
                 // For example, width 1280 at scaling 1.5 gives (1025, 45).
                 panel.Location = new System.Drawing.Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
-                new Thread(new ThreadStart(this.CountdownOneMin)) { IsBackground = true }.Start();
+                new Thread(new ThreadStart(this.CountdownToSkip)) { IsBackground = true }.Start();
             }
             else if (type == 5)
             {
@@ -86,11 +86,11 @@ namespace DallaRex.Controls
                 ControlLocation(panel, lblSkipChina);
                 lblSkipEng.Visible = false;
                 ControlLocation(panel, lblSkipEng);
-                lblCountDown.Text = this.dcc.ToString() + "s";
+                lblCountDown.Text = this.secondsToSkip.ToString() + "s";
                 lblCountDown.Size = panel.Size;
                 lblCountDown.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
                 panel.Location = new System.Drawing.Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
-                new Thread(new ThreadStart(this.CountdownOneMin)) { IsBackground = true }.Start();
+                new Thread(new ThreadStart(this.CountdownToSkip)) { IsBackground = true }.Start();
                 // Docking keeps type 5 filling the host as it resizes.
                 this.Dock = DockStyle.Fill;
             }
@@ -118,22 +118,22 @@ namespace DallaRex.Controls
         {
             control2.Location = new System.Drawing.Point((control1.Width - control2.Width) / 2, (control1.Height - control2.Height) / 2);
         }
-        private void CountdownOneMin()
+        private void CountdownToSkip()
         {
-            // dcc is decremented before the one-second sleep, so the label reads 9s after the
+            // secondsToSkip is decremented before the one-second sleep, so the label reads 9s after the
             // first second. At zero the countdown hides and one skip label appears: the Chinese
             // one when the language contains "zh", otherwise the English one. The labels are
             // changed on the UI thread; an advert closed meanwhile ends the countdown.
-            while (dcc > 0)
+            while (secondsToSkip > 0)
             {
-                dcc--;
+                secondsToSkip--;
                 Thread.Sleep(1000);
                 try
                 {
                     this.Invoke(new Action(() =>
                     {
-                        lblCountDown.Text = this.dcc.ToString() + "s";
-                        if (dcc == 0)
+                        lblCountDown.Text = this.secondsToSkip.ToString() + "s";
+                        if (secondsToSkip == 0)
                         {
                             CountdownFunction();
                             lblCountDown.Visible = false;
@@ -166,7 +166,7 @@ namespace DallaRex.Controls
                 this.Invoke(countdown);
             }
         }
-        private async void CountdownTwentyMin()
+        private async void CountdownToRefresh()
         {
             while (rotationTime > 0)
             {
@@ -202,14 +202,14 @@ namespace DallaRex.Controls
         }
         private void Rotation()
         {
-            new Thread(new ThreadStart(this.CountdownTwentyMin)) { IsBackground = true }.Start();
+            new Thread(new ThreadStart(this.CountdownToRefresh)) { IsBackground = true }.Start();
         }
 
         /// <summary>
         /// A position argument of 0 means "use the default" for that axis, so an explicit 0 can
         /// never be requested. Centring example: host 1280x720 with ad 640x360 gives (320, 180).
         /// </summary>
-        private void getLocation()
+        private void SetLocation()
         {
             int controlWidth = control.ClientRectangle.Width;
             int controlHeight = control.ClientRectangle.Height;
@@ -312,7 +312,7 @@ namespace DallaRex.Controls
                     // Type 4 fills the host and centres the player by the ad's own width and
                     // height.
                     this.Size = new System.Drawing.Size(controlWidth, controlHeight);
-                    ((Control)this.axWindowsMediaPlayer1).Location = new System.Drawing.Point((this.Size.Width - this.width) / 2, (this.Size.Height - this.height) / 2);
+                    this.axWindowsMediaPlayer1.Location = new System.Drawing.Point((this.Size.Width - this.width) / 2, (this.Size.Height - this.height) / 2);
                     panel.Location = new System.Drawing.Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
                 }
                 else if (type == 5)
@@ -324,7 +324,7 @@ namespace DallaRex.Controls
 
         private void Control_Resize(object sender, EventArgs e)
         {
-            getLocation();
+            SetLocation();
         }
 
         private void picClose_Click(object sender, EventArgs e)
@@ -378,7 +378,7 @@ namespace DallaRex.Controls
                 if (playStateChangeCount == 2)
                 {
                     AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
-                    var formCloseTime = (int)advert.VideoTime;
+                    var formCloseTime = advert.VideoTime;
                     Task.Run(() =>
                     {
                         // Waits the ad's VideoTime in seconds plus half a second, e.g. VideoTime
