@@ -119,7 +119,7 @@ namespace JalviTo.Module
                         {
                             MessageBox.Show("Exception e11");
                         }
-                        ReportServer.MSPaymentCanle(orderInfo);
+                        ReportServer.MSPaymentCancel(orderInfo);
                         if (isNeedDebug)
                         {
                             MessageBox.Show("Exception e12");
@@ -171,7 +171,7 @@ namespace JalviTo.Module
                                     MessageBox.Show("Exception e19");
                                 }
 
-                                ReportServer.MSPaymentCanle(orderInfo);
+                                ReportServer.MSPaymentCancel(orderInfo);
                                 if (isNeedDebug)
                                 {
                                     MessageBox.Show("Exception e20");

@@ -104,9 +104,9 @@ namespace JalviTo.Server
         /// 支付取消
         /// </summary>
         /// <param name="orderInfo"></param>
-        internal static void MSPaymentCanle(MicrosoftPurchaseOrderInfo orderInfo)
+        internal static void MSPaymentCancel(MicrosoftPurchaseOrderInfo orderInfo)
         {
-            string data = DallaRex.Utils.PageHelper.GetPage(orderInfo.returnUrl);
+            DallaRex.Utils.PageHelper.GetPage(orderInfo.returnUrl);
         }
 
         /// <summary>
