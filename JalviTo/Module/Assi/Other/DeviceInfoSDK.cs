@@ -102,14 +102,14 @@ namespace JalviTo.Module.Assi.Other
             // place and copied back into this at the end; setting on this directly would only
             // change a temporary copy.
             object boxed = this;
-            string[] strlist = json.Substring(1, json.Length-2).Split(',');
-            int count = strlist.Length;
+            string[] pairs = json.Substring(1, json.Length-2).Split(',');
+            int count = pairs.Length;
             for(int i=0;i< count; i++)
             {
-                string[] subvalue = strlist[i].Split(':');
+                string[] pair = pairs[i].Split(':');
                 // A key that matches no public property makes GetProperty return null, so this
                 // call throws.
-                myType.GetProperty(subvalue[0].Trim('"')).SetValue(boxed, subvalue[1].Trim('"'), null);
+                myType.GetProperty(pair[0].Trim('"')).SetValue(boxed, pair[1].Trim('"'), null);
             }
             this = (DeviceInfoStruct)boxed;
         }
@@ -227,7 +227,7 @@ namespace JalviTo.Module.Assi.Other
             }
         }
 
-        private void Log_WriteLine(string v)
+        private void Log_WriteLine(string message)
         {
         }
 
@@ -423,14 +423,10 @@ namespace JalviTo.Module.Assi.Other
             deviceInfoStruct.AdvertisingId = AdvertisingId;
             deviceInfoStruct.Sdkflag = Sdkflag;
             // Waits synchronously on the async Store lookup.
-            string cid = GetCid().GetAwaiter().GetResult();
-            deviceInfoStruct.Cid = cid;
-            string msappid = AppId;
-            deviceInfoStruct.Msappid = msappid;
-            string ashwid = Ashwid;
-            deviceInfoStruct.Ashwid = ashwid;
-            string packageversion = Packageversion;
-            deviceInfoStruct.Packageversion = packageversion;
+            deviceInfoStruct.Cid = GetCid().GetAwaiter().GetResult();
+            deviceInfoStruct.Msappid = AppId;
+            deviceInfoStruct.Ashwid = Ashwid;
+            deviceInfoStruct.Packageversion = Packageversion;
             return deviceInfoStruct;
     }
 
