@@ -48,11 +48,11 @@ namespace JalviTo.Module.Assi.Controls
         /// </summary>
         public void SetSizeAndCenterScreen(int w ,int h)
         {
-            int x_o = Screen.PrimaryScreen.Bounds.Width - w;
-            int y_o = Screen.PrimaryScreen.Bounds.Height - h;
+            int spareWidth = Screen.PrimaryScreen.Bounds.Width - w;
+            int spareHeight = Screen.PrimaryScreen.Bounds.Height - h;
             Rectangle rect = new Rectangle(
-            (int)(x_o * 0.5),
-            (int)(y_o * 0.5),
+            (int)(spareWidth * 0.5),
+            (int)(spareHeight * 0.5),
             w,
             h);
             this.Bounds = rect;
@@ -113,8 +113,8 @@ namespace JalviTo.Module.Assi.Controls
 
         private async void Form1_Load(object sender, EventArgs e)
         {
-            String chromdinURl = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "Resources\\MGH5SDK调用示例.html");
-            String url = "file:///" + chromdinURl;
+            String pagePath = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "Resources\\MGH5SDK调用示例.html");
+            String url = "file:///" + pagePath;
             
         }
         
@@ -135,14 +135,14 @@ namespace JalviTo.Module.Assi.Controls
             WebRequest webRequest = WebRequest.Create(url);
             // 发送请求
             webRequest.Method = "GET";
-            Task<WebResponse> webResponse = webRequest.GetResponseAsync();
-            webResponse.Wait();
-            WebResponse _result = webResponse.Result;
+            Task<WebResponse> responseTask = webRequest.GetResponseAsync();
+            responseTask.Wait();
+            WebResponse response = responseTask.Result;
 
-            StreamReader streamReader = new StreamReader(_result.GetResponseStream(), Encoding.UTF8);
+            StreamReader streamReader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
             var content = streamReader.ReadToEnd();
             streamReader.Dispose();
-            _result.Dispose();
+            response.Dispose();
             return content;
         }
 
