@@ -29,22 +29,21 @@ namespace JalviTo.Module.Assi.Activator
             try
             {
                 
-                string[] arrs = args.Split(new char[] { '|' });
+                string[] parts = args.Split(new char[] { '|' });
                 string mgadurl = "mgadurl";
-                int ifIndex = args.IndexOf(mgadurl);
-                if (!args.Contains(mgadurl) || (arrs.Length == 2))
+                if (!args.Contains(mgadurl) || (parts.Length == 2))
                     return;
-                string launchKeyvalue = args.Substring(mgadurl.Length + 1, args.Length - mgadurl.Length - 1);
+                string launchUrl = args.Substring(mgadurl.Length + 1, args.Length - mgadurl.Length - 1);
                 string mgadID = string.Empty;
                 string mgadName = string.Empty;
 
-                if (arrs.Length > 2)
+                if (parts.Length > 2)
                 {
-                    launchKeyvalue = arrs[0].Substring(mgadurl.Length + 1, arrs[0].Length - mgadurl.Length - 1);
-                    mgadID = arrs[1];
-                    mgadName = arrs[2];
+                    launchUrl = parts[0].Substring(mgadurl.Length + 1, parts[0].Length - mgadurl.Length - 1);
+                    mgadID = parts[1];
+                    mgadName = parts[2];
                 }
-                bool isLaunched = Launcher.LaunchUriAsync(new Uri(launchKeyvalue)).AsTask().GetAwaiter().GetResult();
+                bool isLaunched = Launcher.LaunchUriAsync(new Uri(launchUrl)).AsTask().GetAwaiter().GetResult();
                 
                 System.Environment.Exit(0);
 
