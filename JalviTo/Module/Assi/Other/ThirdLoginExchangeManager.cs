@@ -11,11 +11,11 @@ namespace JalviTo.Module.Assi.Other
     [ComVisible(true)]
     public class ThirdLoginExchangeManager
     {
-        private DallaRex.UI.FrmThirdLogin wf;
+        private DallaRex.UI.FrmThirdLogin loginForm;
         
         public ThirdLoginExchangeManager(DallaRex.UI.FrmThirdLogin wf = null)
         {
-            this.wf = wf;
+            this.loginForm = wf;
         }
 
         public void notify(string message)
@@ -33,11 +33,11 @@ namespace JalviTo.Module.Assi.Other
         {
             if (message.Contains("success"))
             {
-                wf?.OnThirdLoginResult(true);
-                wf?.CloseWebbrowser();
+                loginForm?.OnThirdLoginResult(true);
+                loginForm?.CloseWebbrowser();
             }
             else
-                wf?.OnThirdLoginResult(false);   
+                loginForm?.OnThirdLoginResult(false);   
         }
         
     }
