@@ -51,7 +51,7 @@ namespace DallaRex.Service
         /// <summary>
         /// Reports the installed apps of the ad tasks, as a colon-separated list of app keys.
         /// </summary>
-        internal static async Task<bool> GetInstaillAdvert(string appKeys)
+        internal static async Task<bool> ReportInstalledApps(string appKeys)
         {
             var requestData = new HttpRequestData(UrlInvariant.InstallUrl);
             requestData.HttpArgs.Add(new HttpArg("appkeys", appKeys));

@@ -17,7 +17,7 @@ namespace DallaRex.Service
             requestData.HttpArgs.Add(new HttpArg("token", ApplicationManager.Token));
             
             var xml = await HttpXmlRequest.GetAsync(requestData);
-            return XmlParse.ParseSingin(xml);
+            return XmlParse.ParseSignIn(xml);
         }
 
 		/// <summary>

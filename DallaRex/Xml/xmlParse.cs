@@ -146,8 +146,7 @@ namespace DallaRex.Xml
                     // give an empty Advert, because ParseAdvert swallows its own errors.
                     foreach (XmlNode item in root.ChildNodes)
                     {
-                        Advert advert = new Advert();
-                        advert = ParseAdvert(item);
+                        Advert advert = ParseAdvert(item);
                         place.AdvertList.Add(advert);
                     }
                 }
@@ -206,7 +205,7 @@ namespace DallaRex.Xml
                     return;
                 }
                 string userpath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                string queryAdverts = null;
+                string installedAppKeys = null;
                 foreach(XmlNode xmlItem in root.ChildNodes)
                 {
                     AdvertTask at = new AdvertTask();
@@ -222,12 +221,12 @@ namespace DallaRex.Xml
                     {
                         // Builds a colon-separated list with a trailing colon, for example "a:b:".
                         // The colon is trimmed before sending.
-                        queryAdverts = queryAdverts + at.AppKey + ":";
+                        installedAppKeys = installedAppKeys + at.AppKey + ":";
                     }
                 }
-                if (!string.IsNullOrEmpty(queryAdverts))
+                if (!string.IsNullOrEmpty(installedAppKeys))
                 {
-                    AdvertService.GetInstaillAdvert(queryAdverts.Substring(0, queryAdverts.Length - 1));
+                    AdvertService.ReportInstalledApps(installedAppKeys.Substring(0, installedAppKeys.Length - 1));
                 }
             }
             catch
@@ -240,7 +239,7 @@ namespace DallaRex.Xml
         /// An Error root means failure. Otherwise IsComplete is set to 1 before the reads, so a
         /// missing Id or Token resets it to 0, while Result stays "success".
         /// </summary>
-        internal static SignIn ParseSingin(XmlElement root)
+        internal static SignIn ParseSignIn(XmlElement root)
         {
             SignIn signIn = new SignIn();
             try
@@ -354,12 +353,12 @@ namespace DallaRex.Xml
                 Result.AssetsInfo assetsInfo = new Result.AssetsInfo();
                 assetsInfo.Id = element.GetAttribute("Id");
                 assetsInfo.Comment = element.GetAttribute("Comment");
-                XmlElement els = (XmlElement)item.SelectSingleNode("DigitalGoods");
+                XmlElement goodsElement = (XmlElement)item.SelectSingleNode("DigitalGoods");
                 assetsInfo.DigitalGoods = new Result.DigitalGoods()
                 {
-                    Tag = els.GetAttribute("Tag"),
-                    Name = els.GetAttribute("Name"),
-                    Price = els.GetAttribute("Price"),
+                    Tag = goodsElement.GetAttribute("Tag"),
+                    Name = goodsElement.GetAttribute("Name"),
+                    Price = goodsElement.GetAttribute("Price"),
                     Count = 1
                 };
 
@@ -379,15 +378,15 @@ namespace DallaRex.Xml
             ConfirmResult confirmResult = new ConfirmResult();
             try
             {
-                Result.AssetsList assetsList1 = ParserAssets(root);
-                if (assetsList1 == null)
+                Result.AssetsList parsedAssets = ParserAssets(root);
+                if (parsedAssets == null)
                 {
                     confirmResult.IsComplete = 0;
                 }
                 else
                 {
                     confirmResult.IsComplete = 1;
-                    assetsList = assetsList1;
+                    assetsList = parsedAssets;
                 }
             }
             catch
@@ -402,16 +401,16 @@ namespace DallaRex.Xml
         /// </summary>
         internal static PhoneSignIn ParsePhoneCode(XmlElement root)
         {
-            PhoneSignIn singIn = new PhoneSignIn();
+            PhoneSignIn phoneSignIn = new PhoneSignIn();
             try
             {
-                singIn.Result = root.SelectSingleNode("Result").InnerText;
+                phoneSignIn.Result = root.SelectSingleNode("Result").InnerText;
             }
             catch
             {
-                singIn.Result = "fail";
+                phoneSignIn.Result = "fail";
             }
-            return singIn;
+            return phoneSignIn;
         }
         /// <summary>
         /// On an exception after the Error check, such as a missing Id or Token, Result becomes
@@ -419,29 +418,29 @@ namespace DallaRex.Xml
         /// </summary>
         internal static PhoneSignIn ParsePhoneLogin(XmlElement root)
         {
-            PhoneSignIn singIn = new PhoneSignIn();
+            PhoneSignIn phoneSignIn = new PhoneSignIn();
             try
             {
                 if (root.Name == "Error")
                 {
-                    singIn.Result = "fail";
-                    singIn.IsComplete = 0;
+                    phoneSignIn.Result = "fail";
+                    phoneSignIn.IsComplete = 0;
                 }
                 else
                 {
-                    singIn.IsComplete = 1;
-                    singIn.Result = "success";
-                    singIn.UserId = root.SelectSingleNode("Id").InnerText;
-                    singIn.Token = root.SelectSingleNode("Token").InnerText;
-                    singIn.UserName = root.GetAttribute("Account");
+                    phoneSignIn.IsComplete = 1;
+                    phoneSignIn.Result = "success";
+                    phoneSignIn.UserId = root.SelectSingleNode("Id").InnerText;
+                    phoneSignIn.Token = root.SelectSingleNode("Token").InnerText;
+                    phoneSignIn.UserName = root.GetAttribute("Account");
                 }
             }
             catch
             {
-                singIn.Result = "fail";
-                singIn.IsComplete = 0;
+                phoneSignIn.Result = "fail";
+                phoneSignIn.IsComplete = 0;
             }
-            return singIn;
+            return phoneSignIn;
         }
 
         /// <summary>
