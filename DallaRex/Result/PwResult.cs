@@ -24,11 +24,11 @@ namespace DallaRex.Result
 
         public PwResult(string para)
         {
-            string[] arr = para.Split(',');
-            if (arr.Length >= 2)
+            string[] parts = para.Split(',');
+            if (parts.Length >= 2)
             {
-                this.Reward = Double.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture);
-                this.CustomerKey = arr[0];
+                this.Reward = Double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                this.CustomerKey = parts[0];
                 this.Result = "success";
             }
         }

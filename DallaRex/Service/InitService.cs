@@ -110,8 +110,7 @@ namespace DallaRex.Service
 
 		internal static async Task<string> RefreshSessionAsync(string token)
 		{
-			var refresh = await HttpXmlRequest.GetResponseAsync(new HttpRequestData(UrlInvariant.RefreshUrl.Replace("{TOKEN}", token)));
-            return refresh;
+			return await HttpXmlRequest.GetResponseAsync(new HttpRequestData(UrlInvariant.RefreshUrl.Replace("{TOKEN}", token)));
 		}
 	}
 }

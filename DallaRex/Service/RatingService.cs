@@ -15,9 +15,9 @@ namespace DallaRex.Service
             requestData.HttpArgs.Add(new HttpArg("customerkey", ApplicationManager.UserId));
             requestData.HttpArgs.Add(new HttpArg("token", ApplicationManager.Token));
 
-            var xmlString = await HttpXmlRequest.GetResponseAsync(requestData);
+            var response = await HttpXmlRequest.GetResponseAsync(requestData);
 
-            if (xmlString == "success")
+            if (response == "success")
             {
                 return true;
             }
@@ -33,10 +33,10 @@ namespace DallaRex.Service
             requestData.HttpArgs.Add(new HttpArg("customerkey", ApplicationManager.UserId));
             requestData.HttpArgs.Add(new HttpArg("token", ApplicationManager.Token));
 
-            var xmlString = await HttpXmlRequest.GetResponseAsync(requestData);
+            var response = await HttpXmlRequest.GetResponseAsync(requestData);
 
             long count;
-            if (long.TryParse(xmlString, out count) && count > 0)
+            if (long.TryParse(response, out count) && count > 0)
             {
                 return true;
             }

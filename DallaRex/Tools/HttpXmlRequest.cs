@@ -18,7 +18,6 @@ namespace DallaRex.Tools
         /// </summary>
         public static async Task<XmlElement> GetAsync(HttpRequestData httpRequestData)
         {
-            HttpRequestData httpData = httpRequestData;
             // A failed request throws from GetRequest with its own error.
             string response = await GetRequest(httpRequestData);
          
@@ -41,7 +40,7 @@ namespace DallaRex.Tools
                         //Application Key does not match an existing record in the database.
                         await ApplicationManager.SetupAsync(ApplicationManager.AppKey);
                         await Task.Delay(500);
-                        response = await GetRequest(httpData);
+                        response = await GetRequest(httpRequestData);
                     }
                     else
                     {
@@ -115,7 +114,6 @@ namespace DallaRex.Tools
 
         public static async Task<string> GetLanguageAsync(HttpRequestData httpRequestData)
         {
-            HttpRequestData httpData = httpRequestData;
             // This writes the shared static field, unlike GetAsync, which uses a local of the same
             // name.
             response = await GetRequest(httpRequestData);
@@ -126,7 +124,7 @@ namespace DallaRex.Tools
                 //Application Key does not match an existing record in the database.
                 await ApplicationManager.SetupAsync(ApplicationManager.AppKey);
                 await Task.Delay(500);
-                response = await GetRequest(httpData);
+                response = await GetRequest(httpRequestData);
             }
             ApplicationManager.ThirdCount = JsonConvert.DeserializeObject<Language>(response).Data.Count;        
             return response;
@@ -144,25 +142,25 @@ namespace DallaRex.Tools
                 string errormsgStart = "class='mgerrordetail'>";
                 string errorEnd = "</li>";
                 int errorStart = 0;
-                int errorPos = 0; ;
+                int errorEndPos = 0; ;
                 if (response.IndexOf(errorcodeStart) != -1)
                 {
                     errorStart = response.IndexOf(errorcodeStart) + errorcodeStart.Length;
-                    errorPos = response.IndexOf(errorEnd, errorStart);
+                    errorEndPos = response.IndexOf(errorEnd, errorStart);
                     // The end index must come after the start, so a missing "</li>" (-1) or an
                     // empty code gives no text.
-                    if (errorPos > errorStart)
+                    if (errorEndPos > errorStart)
                     {
-                        errorcode = response.Substring(errorStart, errorPos - errorStart);
+                        errorcode = response.Substring(errorStart, errorEndPos - errorStart);
                     }
                 }
                 if (response.IndexOf(errormsgStart) != -1)
                 {
                     errorStart = response.IndexOf(errormsgStart) + errormsgStart.Length;
-                    errorPos = response.IndexOf(errorEnd, errorStart);
-                    if (errorPos > errorStart)
+                    errorEndPos = response.IndexOf(errorEnd, errorStart);
+                    if (errorEndPos > errorStart)
                     {
-                        errormsg = response.Substring(errorStart, errorPos - errorStart);
+                        errormsg = response.Substring(errorStart, errorEndPos - errorStart);
                     }
                 }
 
