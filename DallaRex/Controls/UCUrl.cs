@@ -95,7 +95,7 @@ namespace DallaRex.Controls
             // Types 4 and 5 replace this advert size with the full client size below.
             this.Width = this.width;
             this.Height = this.height;
-            getLocation();
+            UpdateLocation();
             picClose.Visible = advertplace.IsCloseBtn == 1 ? true : false;
             // 全屏
             if (this.type == 4)
@@ -123,7 +123,7 @@ namespace DallaRex.Controls
                 // top. At width 1920 and scaling 1.5 it sits at (1665, 45).
                 this.panel.Location = new Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
                 // A background thread does not keep the process alive on exit.
-                Thread t_countdowm = new Thread(CountdownOneMin);
+                Thread t_countdowm = new Thread(SkipCountdown);
                 t_countdowm.IsBackground = true;
                 t_countdowm.Start();
             }
@@ -141,7 +141,7 @@ namespace DallaRex.Controls
                 lblCountDown.Size = this.panel.Size;
                 lblCountDown.TextAlign = ContentAlignment.MiddleCenter;
                 this.panel.Location = new Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
-                Thread t_countdowm = new Thread(CountdownOneMin);
+                Thread t_countdowm = new Thread(SkipCountdown);
                 t_countdowm.IsBackground = true;
                 t_countdowm.Start();
             }
@@ -168,7 +168,7 @@ namespace DallaRex.Controls
         /// <summary>
         /// 倒计时
         /// </summary>
-        private void CountdownOneMin()
+        private void SkipCountdown()
         {
             // dcc starts at 5, so the label reads 4s, 3s, 2s, 1s, 0s one second apart. The skip
             // label appears only after that, in Chinese when the language contains "zh" and in
@@ -222,7 +222,7 @@ namespace DallaRex.Controls
         /// <summary>
         /// 轮播倒计时
         /// </summary>
-        private async void CountdownTwentyMin()
+        private async void RotationCountdown()
         {
             // Each tick sleeps one second. At zero the place is reloaded by key; the right-hand
             // couplet (Couplet 2) takes Advert2 and every other case takes Advert1.
@@ -271,7 +271,7 @@ namespace DallaRex.Controls
         /// </summary>
         private void Rotation()
         {
-            Thread t_countdowm = new Thread(CountdownTwentyMin);
+            Thread t_countdowm = new Thread(RotationCountdown);
             t_countdowm.IsBackground = true;
             t_countdowm.Start();
         }
@@ -279,7 +279,7 @@ namespace DallaRex.Controls
         /// <summary>
         /// 设置位置
         /// </summary>
-        private void getLocation()
+        private void UpdateLocation()
         {
             // A zero offset means "use the default placement", so an explicit position of 0 cannot
             // be requested. For example, a 1280-wide client with a 300-wide advert gives x = (1280
@@ -405,7 +405,7 @@ namespace DallaRex.Controls
         /// <param name="e"></param>
         private void Control_Resize(object sender, EventArgs e)
         {
-            getLocation();
+            UpdateLocation();
         }
 
         private void picClose_Click(object sender, EventArgs e)
@@ -443,7 +443,7 @@ namespace DallaRex.Controls
             {
                 AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
                 // RefreshTime is counted in one-second ticks. If it is zero or negative,
-                // CountdownTwentyMin exits at once and the advert never rotates.
+                // RotationCountdown exits at once and the advert never rotates.
                 rotationTime = advertplace.RefreshTime;
                 Rotation();
             }

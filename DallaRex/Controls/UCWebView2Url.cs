@@ -49,7 +49,7 @@ namespace DallaRex.Controls
 
         /// <summary>
         /// When there is no host control, the parent size comes from adInfo instead. A position of
-        /// 0 in adInfo means "use the default placement" in getLocation.
+        /// 0 in adInfo means "use the default placement" in UpdateLocation.
         /// </summary>
         public UCWebView2Url(Control _control, Advertplace _advertplace, Advert _advert, int _couplet,AdvertClientInfo adInfo)
         {
@@ -78,7 +78,7 @@ namespace DallaRex.Controls
         }
 
 
-        private void UCUrl_Load(object sender, EventArgs e)
+        private void UCWebView2Url_Load(object sender, EventArgs e)
         {
             this.Width = this.AdWidth;
             this.Height = this.AdHeight;
@@ -89,7 +89,7 @@ namespace DallaRex.Controls
 
             if (control!=null)
             {
-                getLocation();
+                UpdateLocation();
             }
             
             this.picClose.Visible = advertplace.IsCloseBtn==1 ? true : false;
@@ -107,7 +107,7 @@ namespace DallaRex.Controls
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
                 lblCountDown.Text = dcc.ToString() + "s";
-                Thread t = new Thread(CountdownOneMin);
+                Thread t = new Thread(SkipCountdown);
                 t.IsBackground = true;
                 t.Start();
             }
@@ -117,7 +117,7 @@ namespace DallaRex.Controls
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
                 lblCountDown.Text = dcc.ToString() + "s";
-                Thread t = new Thread(CountdownOneMin);
+                Thread t = new Thread(SkipCountdown);
                 t.IsBackground = true;
                 t.Start();
             }
@@ -224,7 +224,7 @@ namespace DallaRex.Controls
             control2.Location = new Point((control1.Width - control2.Width) / 2, (control1.Height - control2.Height) / 2);
         }
 
-        private void CountdownOneMin()
+        private void SkipCountdown()
         {
            
             // Runs on a background thread. After each second the label shows the remaining count,
@@ -277,7 +277,7 @@ namespace DallaRex.Controls
         }
         
        
-        private async void CountdownTwentyMin()
+        private async void RotationCountdown()
         {
             // Ticks once per second. At 0 it reloads the place without cache. Couplet 2 takes
             // Advert2, and everything else takes Advert1.
@@ -327,7 +327,7 @@ namespace DallaRex.Controls
         private void Rotation()
         {
             // As a background thread, it does not keep the process alive at exit.
-            Thread t = new Thread(CountdownTwentyMin);
+            Thread t = new Thread(RotationCountdown);
             t.IsBackground = true;
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
@@ -339,7 +339,7 @@ namespace DallaRex.Controls
         /// so an explicit 0 position cannot be requested. Margins are 10 pixels scaled by
         /// WinScaling, for example 15 at 1.5.
         /// </summary>
-        private void getLocation()
+        private void UpdateLocation()
         {
           
                 
@@ -458,7 +458,7 @@ namespace DallaRex.Controls
   
         private void Control_Resize(object sender,EventArgs e)
         {
-            getLocation();
+            UpdateLocation();
             ErrorLog.ErrorInfo("OpenAdvert6 Width=" + this.Width + " Height=" + this.Height);
         }
 
@@ -660,7 +660,7 @@ namespace DallaRex.Controls
             this.Controls.Add(this.webView21);
             this.Name = "UCWebView2Url";
             this.Size = new System.Drawing.Size(858, 495);
-            this.Load += new System.EventHandler(this.UCUrl_Load);
+            this.Load += new System.EventHandler(this.UCWebView2Url_Load);
             ((System.ComponentModel.ISupportInitialize)(this.picClose)).EndInit();
             this.panel.ResumeLayout(false);
             this.panel.PerformLayout();
