@@ -214,8 +214,7 @@ namespace DallaRex.Controls
         {
             if (webBrowser.InvokeRequired)
             {
-                Countdown a = new Countdown(CountdownFunction);
-                this.Invoke(a);
+                this.Invoke(new Countdown(CountdownFunction));
             }
         }
 
@@ -235,15 +234,15 @@ namespace DallaRex.Controls
                     CountdownFunction();
                     try
                     {
-                        Advertplace _advertplace = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, true);
-                        advertplace = _advertplace;
+                        Advertplace place = await AdvertService.loadAdvert(advertplace.AdvertPlaceKey, true);
+                        advertplace = place;
                         if (this.Couplet == 2)
                         {
-                            advert = _advertplace.Advert2;
+                            advert = place.Advert2;
                         }
                         else
                         {
-                            advert = _advertplace.Advert1;
+                            advert = place.Advert1;
                         }
                         // 广告窗口显示时才进行轮播
                         if (this.Visible)
@@ -469,8 +468,8 @@ namespace DallaRex.Controls
             {
                 // The install state found from pfnName goes with the report. The click event fires
                 // only when the service returns true.
-                bool a = await AdvertService.installStatusAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
-                if (a)
+                bool accepted = await AdvertService.installStatusAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
+                if (accepted)
                 {
                     AdvertManager.FireClickAdvertEvents("{\"advertplaceKey\":\"" + advertplace.AdvertPlaceKey + "\",\"AdvertKey\":\"" + advert.AdvertKey + "\",\"AdvertResourceId\":\"" + advert.AdvertResourceId + "\"}");
                 }
