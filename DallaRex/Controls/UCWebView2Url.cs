@@ -192,9 +192,9 @@ namespace DallaRex.Controls
             if (control!=null)
             {
                 
-                var i = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(x => x.Parent == null);
-                width = i.ClientRectangle.Width;
-                height = i.ClientRectangle.Height;
+                var topLevelForm = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(x => x.Parent == null);
+                width = topLevelForm.ClientRectangle.Width;
+                height = topLevelForm.ClientRectangle.Height;
             }
             
             // The ad window runs on its own STA thread, as Windows Forms UI requires. CloseMdi(1)
@@ -270,8 +270,7 @@ namespace DallaRex.Controls
             
             if (this.InvokeRequired)
             {
-                Countdown ct = new Countdown(CountdownFunction);
-                this.Invoke(ct);
+                this.Invoke(new Countdown(CountdownFunction));
             }
             
         }
@@ -290,15 +289,15 @@ namespace DallaRex.Controls
                     CountdownFunction();
                     try
                     {
-                        Advertplace ad = await Service.AdvertService.loadAdvert(advertplace.AdvertPlaceKey, false);
-                        this.advertplace = ad;
+                        Advertplace place = await Service.AdvertService.loadAdvert(advertplace.AdvertPlaceKey, false);
+                        this.advertplace = place;
                         if (this.CoupletType == 2)
                         {
-                            this.advert = ad.Advert2;
+                            this.advert = place.Advert2;
                         }
                         else
                         {
-                            this.advert = ad.Advert1;
+                            this.advert = place.Advert1;
                         }                   
                         // Navigation is marshalled to the UI thread that owns CoreWebView2, and its
                         // NavigationCompleted starts the next rotation, so this one ends. While
@@ -344,7 +343,7 @@ namespace DallaRex.Controls
           
                 
 
-            int controlWith = control.ClientRectangle.Width;
+            int controlWidth = control.ClientRectangle.Width;
             int controlHeight = control.ClientRectangle.Height;
             int left = 0;
             int top = 0;
@@ -352,7 +351,7 @@ namespace DallaRex.Controls
             {
                 if (pictureLeft1 == 0)
                 {
-                    left = (controlWith - AdWidth) / 2;
+                    left = (controlWidth - AdWidth) / 2;
                 }
                 else
                 {
@@ -373,7 +372,7 @@ namespace DallaRex.Controls
             {
                 if (this.pictureLeft1 == 0)
                 {
-                    left = (controlWith - AdWidth) / 2;
+                    left = (controlWidth - AdWidth) / 2;
                 }
                 else
                 {
@@ -420,37 +419,37 @@ namespace DallaRex.Controls
                 {
                     // Couplet 2 is the right ad, using the second position pair and placed 10
                     // scaled pixels from the right edge.
-                    int width = 0;
-                    int height = 0;
+                    int left2 = 0;
+                    int top2 = 0;
                     if (pictureLeft2 == 0)
                     {
-                        width = controlWith - AdWidth - (int)(10 * WinScaling);
+                        left2 = controlWidth - AdWidth - (int)(10 * WinScaling);
                     }
                     else
                     {
-                        width = pictureLeft2;
+                        left2 = pictureLeft2;
                     }
                     if (pictureTop2 == 0)
                     {
-                        height = (controlHeight- AdHeight) / 2;
+                        top2 = (controlHeight- AdHeight) / 2;
                     }
                     else
                     {
-                        height = this.pictureTop2;
+                        top2 = this.pictureTop2;
                     }
-                    this.Location = new Point(width, height);
+                    this.Location = new Point(left2, top2);
                     return;
                 }
             }
             if (AdType == 4)
             {
-                this.Size = new Size(controlWith, controlHeight);
+                this.Size = new Size(controlWidth, controlHeight);
                 this.webView21.Location = new Point((this.Size.Width - AdWidth) / 2, (this.Size.Height - AdHeight) / 2);
                 return;
             }
             if (AdType == 5)
             {
-                this.Size = new Size(controlWith, controlHeight);
+                this.Size = new Size(controlWidth, controlHeight);
             }
 
         }
@@ -500,10 +499,10 @@ namespace DallaRex.Controls
                 // Reports the click together with whether pfnName is detected as installed. The
                 // click event is raised only when the service returns true, and always on the UI
                 // thread.
-                bool info = await Service.AdvertService.installStatusAdvert(this.advertplace.AdvertPlaceKey, this.advert.AdvertKey, this.advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
+                bool accepted = await Service.AdvertService.installStatusAdvert(this.advertplace.AdvertPlaceKey, this.advert.AdvertKey, this.advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
 
 
-                if (info)
+                if (accepted)
                 {
                     String advertPara = "{\"advertplaceKey\":\"" + this.advertplace.AdvertPlaceKey + "\",\"AdvertKey\":\"" + this.advert.AdvertKey + "\",\"AdvertResourceId\":\"" + this.advert.AdvertResourceId + "\"}";
                     Action action = () =>
