@@ -51,7 +51,7 @@ namespace DallaRex.Controls
         /// Seconds left before the skip label appears; it counts down once from 10, so the skip is
         /// offered after ten seconds.
         /// </summary>
-        private int dcc = 10;
+        private int skipSecondsLeft = 10;
 
         private delegate void Countdown();
 
@@ -109,7 +109,7 @@ namespace DallaRex.Controls
             this.pictureTop2 = _adClientInfo.top2;
             this.pictureLeft2 = _adClientInfo.left2;
             this.WinScaling = SetWindow.GetWinScaling(this); ;
-            this.Load += UCPicture_Load;
+            this.Load += UCVideoEx_Load;
             ((ISupportInitialize)axWindowsMediaPlayer1).EndInit();
         }
 
@@ -117,7 +117,7 @@ namespace DallaRex.Controls
         /// The ad size is set before getLocation so its centring sums use this advert's width and
         /// height.
         /// </summary>
-        private void UCPicture_Load(object sender, EventArgs e)
+        private void UCVideoEx_Load(object sender, EventArgs e)
         {
             this.Width = this.AdWidth;
             this.Height = this.AdHeight;
@@ -143,8 +143,8 @@ namespace DallaRex.Controls
                 // skip label is their only way out.
                 this.picClose.Visible = false;
                 this.lblSkipEng.Visible = false;
-                this.lblCountDown.Text = this.dcc + "s";
-                Thread thread = new Thread(new ThreadStart(this.CountdownOneMin))
+                this.lblCountDown.Text = this.skipSecondsLeft + "s";
+                Thread thread = new Thread(new ThreadStart(this.CountdownToSkip))
                 {
                     IsBackground = true
                 };
@@ -157,8 +157,8 @@ namespace DallaRex.Controls
                 this.panelSkip.Visible = true;
                 this.picClose.Visible = false;
                 this.lblSkipEng.Visible = false;
-                this.lblCountDown.Text = this.dcc + "s";
-                Thread thread = new Thread(new ThreadStart(this.CountdownOneMin))
+                this.lblCountDown.Text = this.skipSecondsLeft + "s";
+                Thread thread = new Thread(new ThreadStart(this.CountdownToSkip))
                 {
                     IsBackground = true
                 };
@@ -185,11 +185,11 @@ namespace DallaRex.Controls
             control2.Location = new Point((control1.Width - control2.Width) / 2, (control1.Height - control2.Height) / 2);
         }
 
-        private void CountdownOneMin()
+        private void CountdownToSkip()
         {
-            while (this.dcc > 0)
+            while (this.skipSecondsLeft > 0)
             {
-                this.dcc--;
+                this.skipSecondsLeft--;
                 Thread.Sleep(1000);
                 // The labels are changed on the UI thread; an advert closed meanwhile ends the
                 // countdown.
@@ -197,10 +197,10 @@ namespace DallaRex.Controls
                 {
                     base.Invoke(new Action(() =>
                     {
-                        this.lblCountDown.Text = this.dcc + "s";
+                        this.lblCountDown.Text = this.skipSecondsLeft + "s";
                         // At zero the countdown text is replaced by the skip label, shown in
                         // Chinese when the language contains "zh".
-                        if (this.dcc == 0)
+                        if (this.skipSecondsLeft == 0)
                         {
                             if (ApplicationManager.Language.Contains("zh"))
                             {
@@ -231,7 +231,7 @@ namespace DallaRex.Controls
             }
         }
 
-        private async void CountdownTwentyMin()
+        private async void CountdownToRotation()
         {
             // While hidden at zero, the timer restarts at 20 seconds. Once visible, it reloads the
             // place, takes Advert2 for couplet 2 and Advert1 otherwise, and the loop ends.
@@ -270,7 +270,7 @@ namespace DallaRex.Controls
 
         private void Rotation()
         {
-            Thread thread = new Thread(new ThreadStart(this.CountdownTwentyMin))
+            Thread thread = new Thread(new ThreadStart(this.CountdownToRotation))
             {
                 IsBackground = true
             };
@@ -283,12 +283,12 @@ namespace DallaRex.Controls
         /// </summary>
         private void getLocation()
         {
-            int num = this.ClientRectangleWidth;
-            int num2 = this.ClientRectangleHeight;
+            int hostWidth = this.ClientRectangleWidth;
+            int hostHeight = this.ClientRectangleHeight;
             if (this.control != null)
             {
-                num = this.control.ClientRectangle.Width;
-                num2 = this.control.ClientRectangle.Height;
+                hostWidth = this.control.ClientRectangle.Width;
+                hostHeight = this.control.ClientRectangle.Height;
             }
             int x = 0;
             int y = 0;
@@ -296,7 +296,7 @@ namespace DallaRex.Controls
             {
                 if (this.pictureLeft1 == 0)
                 {
-                    x = (num - this.AdWidth) / 2;
+                    x = (hostWidth - this.AdWidth) / 2;
                 }
                 else
                 {
@@ -304,7 +304,7 @@ namespace DallaRex.Controls
                 }
                 if (this.pictureTop1 == 0)
                 {
-                    y = (num2 - this.AdHeight) / 2;
+                    y = (hostHeight - this.AdHeight) / 2;
                 }
                 else
                 {
@@ -317,7 +317,7 @@ namespace DallaRex.Controls
             {
                 if (this.pictureLeft1 == 0)
                 {
-                    x = (num - this.AdWidth) / 2;
+                    x = (hostWidth - this.AdWidth) / 2;
                 }
                 else
                 {
@@ -327,7 +327,7 @@ namespace DallaRex.Controls
                 {
                     // Bottom edge with a 10px margin scaled by WinScaling. For example, 700 - 400
                     // - 15 = 285 at a scaling of 1.5.
-                    y = num2 - this.AdHeight - (int)(10f * this.WinScaling);
+                    y = hostHeight - this.AdHeight - (int)(10f * this.WinScaling);
                 }
                 else
                 {
@@ -352,7 +352,7 @@ namespace DallaRex.Controls
                     }
                     if (this.pictureTop1 == 0)
                     {
-                        y = (num2 - this.AdHeight) / 2;
+                        y = (hostHeight - this.AdHeight) / 2;
                     }
                     else
                     {
@@ -363,27 +363,27 @@ namespace DallaRex.Controls
                 }
                 if (this.CoupletType == 2)
                 {
-                    int num3 = 0;
-                    int num4 = 0;
+                    int left2 = 0;
+                    int top2 = 0;
                     if (this.pictureLeft2 == 0)
                     {
                         // For example, 1000 - 200 - 15 = 785 for a 200-wide ad at a scaling of
                         // 1.5.
-                        num3 = num - this.AdWidth - (int)(10f * this.WinScaling);
+                        left2 = hostWidth - this.AdWidth - (int)(10f * this.WinScaling);
                     }
                     else
                     {
-                        num3 = this.pictureLeft2;
+                        left2 = this.pictureLeft2;
                     }
                     if (this.pictureTop2 == 0)
                     {
-                        num4 = (num2 - this.AdHeight) / 2;
+                        top2 = (hostHeight - this.AdHeight) / 2;
                     }
                     else
                     {
-                        num4 = this.pictureTop2;
+                        top2 = this.pictureTop2;
                     }
-                    base.Location = new Point(num3, num4);
+                    base.Location = new Point(left2, top2);
                     return;
                 }
             }
@@ -393,7 +393,7 @@ namespace DallaRex.Controls
                 // couplet other than 1 or 2 is left where it is.
                 if (this.AdType == 4)
                 {
-                    base.Size = new Size(num, num2);
+                    base.Size = new Size(hostWidth, hostHeight);
                     this.axWindowsMediaPlayer1.Location = new Point((base.Size.Width - this.AdWidth) / 2, (base.Size.Height - this.AdHeight) / 2);
                     return;
                 }
@@ -411,7 +411,7 @@ namespace DallaRex.Controls
             // closeAdvert.
             this.closeAdvert();
             this.Visible = false;
-            if (this.Parent != null && this.Parent.Controls != null && (bool)this.Parent.Controls.Contains(this))
+            if (this.Parent != null && this.Parent.Controls != null && this.Parent.Controls.Contains(this))
             {
                 this.Parent.Controls.Remove(this);
             }
@@ -499,7 +499,7 @@ namespace DallaRex.Controls
             // closeAdvert.
             this.closeAdvert();
             this.Visible = false;
-            if (this.Parent != null && this.Parent.Controls != null && (bool)this.Parent.Controls.Contains(this))
+            if (this.Parent != null && this.Parent.Controls != null && this.Parent.Controls.Contains(this))
             {
                 this.Parent.Controls.Remove(this);
             }
