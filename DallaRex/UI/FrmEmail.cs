@@ -242,26 +242,26 @@ namespace DallaRex.UI
 					}
 					comboBox2 = ((ToolStripComboBox)comboBox).ComboBox;
 				}
-				int num = comboBox2.Width;
+				int dropDownWidth = comboBox2.Width;
 				graphics = comboBox2.CreateGraphics();
 				font = comboBox2.Font;
 				// Reserves room for a vertical scrollbar only when the list is longer than
 				// MaxDropDownItems.
-				int num2 = (comboBox2.Items.Count > comboBox2.MaxDropDownItems) ? SystemInformation.VerticalScrollBarWidth : 0;
+				int scrollBarWidth = (comboBox2.Items.Count > comboBox2.MaxDropDownItems) ? SystemInformation.VerticalScrollBarWidth : 0;
 				foreach (object item in comboBox2.Items)
 				{
 					if (item != null)
 					{
-						int num3 = (int)graphics.MeasureString(item.ToString().Trim(), font).Width + num2;
-						if (num < num3)
+						int itemWidth = (int)graphics.MeasureString(item.ToString().Trim(), font).Width + scrollBarWidth;
+						if (dropDownWidth < itemWidth)
 						{
 							// An item that doesn't fit sets the width to its size plus 8 px of
 							// padding.
-							num = num3 + 8;
+							dropDownWidth = itemWidth + 8;
 						}
 					}
 				}
-				comboBox2.DropDownWidth = num;
+				comboBox2.DropDownWidth = dropDownWidth;
 			}
 			catch
 			{
@@ -374,12 +374,12 @@ namespace DallaRex.UI
 		{
 			// Hides the notice after about five seconds. This runs on a background thread, so
 			// ThreadFunction marshals to the UI thread.
-			int num = 5;
-			while (num > 0)
+			int secondsLeft = 5;
+			while (secondsLeft > 0)
 			{
-				num--;
+				secondsLeft--;
 				Thread.Sleep(1000);
-				if (num == 0)
+				if (secondsLeft == 0)
 				{
 					ThreadFunction();
 				}
@@ -403,11 +403,11 @@ namespace DallaRex.UI
 
 		private void btnBindAndLogin_Click(object sender, EventArgs e)
 		{
-			string text = txtName.Text;
-			string text2 = txtPassword.Text;
+			string account = txtName.Text;
+			string code = txtPassword.Text;
 			// Placeholder text counts as empty input, so the prompt string itself is never
 			// submitted.
-			if (string.IsNullOrEmpty(text) || text == strAccount)
+			if (string.IsNullOrEmpty(account) || account == strAccount)
 			{
 				if (isMail)
 				{
@@ -418,7 +418,7 @@ namespace DallaRex.UI
 					NoticeOption(LanguageInfo.NoticeInfo021);
 				}
 			}
-			else if (string.IsNullOrEmpty(text2) || text2 == strCode)
+			else if (string.IsNullOrEmpty(code) || code == strCode)
 			{
 				NoticeOption(LanguageInfo.NoticeInfo005);
 			}
@@ -426,16 +426,16 @@ namespace DallaRex.UI
 			{
 				// Phone accounts are sent as "<dial code>-<number>". For example, "+12" and
 				// "5551234" become "+12-5551234".
-				text = lblShow.Text + "-" + text;
-				PhoneLoginAsync(text, text2);
+				account = lblShow.Text + "-" + account;
+				PhoneLoginAsync(account, code);
 			}
 			else
 			{
 				if (!isMail)
 				{
-					text = lblShow.Text + "-" + text;
+					account = lblShow.Text + "-" + account;
 				}
-				BindAccountAsync(text, text2);
+				BindAccountAsync(account, code);
 			}
 		}
 
@@ -495,23 +495,23 @@ namespace DallaRex.UI
 		{
 			// Shows "59s" down to "1s" at one-second steps, on the UI thread; a closed form is
 			// left alone. At zero, CountdownFunction restores the button text on the UI thread.
-			int num = 60;
-			while (num > 0)
+			int secondsLeft = 60;
+			while (secondsLeft > 0)
 			{
-				num--;
+				secondsLeft--;
 				Thread.Sleep(1000);
 				if (btnCode.IsHandleCreated)
 				{
 					try
 					{
-						Invoke(new Action(() => btnCode.Text = num + "s"));
+						Invoke(new Action(() => btnCode.Text = secondsLeft + "s"));
 					}
 					catch (InvalidOperationException)
 					{
 						// Closed while the call was on its way.
 					}
 				}
-				if (num == 0)
+				if (secondsLeft == 0)
 				{
 					CountdownFunction();
 				}
@@ -728,20 +728,20 @@ namespace DallaRex.UI
 				Font font = comboBox.Font;
 				string itemText = comboBox.GetItemText(comboBox.Items[e.Index]);
 				SizeF sizeF = e.Graphics.MeasureString(itemText, comboBox.Font);
-				float num = 0f;
-				if (num < 0f)
+				float leftOffset = 0f;
+				if (leftOffset < 0f)
 				{
-					num = 0f;
+					leftOffset = 0f;
 				}
 				// Centers the text vertically. For example, a 20 px item and 15 px text give a top
 				// offset of 3; the offset is never negative.
-				float num2 = (float)((double)((float)e.Bounds.Height - sizeF.Height + 1f) / 2.0);
-				if (num2 <= 0f)
+				float topOffset = (float)((double)((float)e.Bounds.Height - sizeF.Height + 1f) / 2.0);
+				if (topOffset <= 0f)
 				{
-					num2 = 0f;
+					topOffset = 0f;
 				}
 				e.DrawBackground();
-				e.Graphics.DrawString(itemText, font, brush, new RectangleF((float)e.Bounds.X + num, (float)e.Bounds.Y + num2, e.Bounds.Width, e.Bounds.Height), StringFormat.GenericDefault);
+				e.Graphics.DrawString(itemText, font, brush, new RectangleF((float)e.Bounds.X + leftOffset, (float)e.Bounds.Y + topOffset, e.Bounds.Width, e.Bounds.Height), StringFormat.GenericDefault);
 				brush.Dispose();
 				e.DrawFocusRectangle();
 			}
