@@ -86,27 +86,27 @@ namespace Stubs.Server
 
         static void Serve(HttpListenerContext ctx)
         {
-            Reply r;
+            Reply reply;
             try
             {
                 string raw = ctx.Request.RawUrl;
                 lock (Requests) Requests.Add(raw);
-                int qi = raw.IndexOf('?');
-                string path = Uri.UnescapeDataString(qi < 0 ? raw : raw.Substring(0, qi));
-                var q = Parse(qi < 0 ? "" : raw.Substring(qi + 1));
-                lock (Gate) r = Route(path, q);
+                int queryStart = raw.IndexOf('?');
+                string path = Uri.UnescapeDataString(queryStart < 0 ? raw : raw.Substring(0, queryStart));
+                var q = Parse(queryStart < 0 ? "" : raw.Substring(queryStart + 1));
+                lock (Gate) reply = Route(path, q);
             }
             catch (Exception e)
             {
-                r = Text(e.Message);
-                r.Status = 500;
+                reply = Text(e.Message);
+                reply.Status = 500;
             }
             try
             {
-                ctx.Response.StatusCode = r.Status;
-                ctx.Response.ContentType = r.Type;
-                ctx.Response.ContentLength64 = r.Body.Length;
-                ctx.Response.OutputStream.Write(r.Body, 0, r.Body.Length);
+                ctx.Response.StatusCode = reply.Status;
+                ctx.Response.ContentType = reply.Type;
+                ctx.Response.ContentLength64 = reply.Body.Length;
+                ctx.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
                 ctx.Response.Close();
             }
             catch { }
@@ -118,15 +118,15 @@ namespace Stubs.Server
             foreach (string pair in query.Split('&'))
             {
                 if (pair.Length == 0) continue;
-                int e = pair.IndexOf('=');
-                string k = Uri.UnescapeDataString(e < 0 ? pair : pair.Substring(0, e));
-                if (!d.ContainsKey(k)) d[k] = e < 0 ? "" : Uri.UnescapeDataString(pair.Substring(e + 1));
+                int eq = pair.IndexOf('=');
+                string k = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
+                if (!d.ContainsKey(k)) d[k] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
             }
             return d;
         }
 
         // The first argument present under any of the names, else "".
-        static string A(this Dictionary<string, string> q, params string[] names)
+        static string Arg(this Dictionary<string, string> q, params string[] names)
         {
             foreach (string n in names)
                 if (q.TryGetValue(n, out string v) && v.Length > 0) return v;
@@ -137,7 +137,7 @@ namespace Stubs.Server
         {
             string p = path.ToLowerInvariant().TrimEnd('/');
             string last = path.Substring(path.TrimEnd('/').LastIndexOf('/') + 1).TrimEnd('/');
-            string token = q.A("token");
+            string token = q.Arg("token");
             switch (p)
             {
                 case "/init": return Init(q);
@@ -148,46 +148,46 @@ namespace Stubs.Server
                 case "/user/signin": return SignIn(q);
                 case "/user/normalsignup": return Register(q);
                 case "/user/getnewaccount": return Guest();
-                case "/user/getcode": return PhoneCode(q.A("phonenumber"));
+                case "/user/getcode": return PhoneCode(q.Arg("phonenumber"));
                 case "/user/phonesignup": return PhoneSignUp(q);
                 case "/user/sendidentiemail/bindemailsave":
                 case "/user/sendidenticode/bind": return SendCode(Target(q));
                 case "/user/bindemailsavesdk": return Bind(q, true);
                 case "/user/bindtelsdk": return Bind(q, false);
                 case "/user/certificationstatus": return CertStatus(token);
-                case "/user/certification": return Certify(token, q.A("card_id"), q.A("real_name"));
+                case "/user/certification": return Certify(token, q.Arg("card_id"), q.Arg("real_name"));
                 case "/assets": return Assets(token);
-                case "/asset/use": return UseAsset(token, q.A("assetId"));
+                case "/asset/use": return UseAsset(token, q.Arg("assetId"));
                 case "/user/ratingreview": ratings[RatingKey(q)] = RatingCount(q) + 1; return Text("success");
                 case "/user/isratingreview": return Text(RatingCount(q).ToString());
                 case "/store/notify": return Notify(q);
-                case "/ad1_1/index": return Xml(Place(q.A("advertplacekey", "placekey", "key"), q.A("isonlypic").ToLowerInvariant() == "true"));
+                case "/ad1_1/index": return Xml(Place(q.Arg("advertplacekey", "placekey", "key"), q.Arg("isonlypic").ToLowerInvariant() == "true"));
                 case "/ad1_1/show":
                 case "/ad1_1/click":
-                case "/ad1_1/backscreen": return Result(PlaceKeys.Contains(q.A("advertplacekey", "placekey", "key")));
+                case "/ad1_1/backscreen": return Result(PlaceKeys.Contains(q.Arg("advertplacekey", "placekey", "key")));
                 case "/ad1_1/install": return Result(true);
                 case "/ad1_1/tasks": return Tasks();
             }
             if (p.StartsWith("/refresh/")) return Text(tokens.Contains(last) ? "success" : "fail");
             if (p.StartsWith("/pay/microsoft/getaccesstoken/")) return AccessToken(last);
             if (p.StartsWith("/pay/microsoft/verify/")) return Verify(q);
-            if (p.StartsWith("/store/getgoodspay")) return GoodsPay(q.A("goodskey"), q.A("region"));
+            if (p.StartsWith("/store/getgoodspay")) return GoodsPay(q.Arg("goodskey"), q.Arg("region"));
             if (p.StartsWith("/store/return/")) return Cancel(last);
-            if (p.StartsWith("/store/") && q.A("paymentcode").ToLowerInvariant() == "microsoft") return NewOrder(last, q);
+            if (p.StartsWith("/store/") && q.Arg("paymentcode").ToLowerInvariant() == "microsoft") return NewOrder(last, q);
             if (p.StartsWith("/store/")) return Html("Store", "Store of " + last);
-            if (p.StartsWith("/img/")) return Image(last, q.A("w"), q.A("h"));
+            if (p.StartsWith("/img/")) return Image(last, q.Arg("w"), q.Arg("h"));
             if (p.StartsWith("/video/")) return Video();
             if (Pages.Any(x => (p + "/").StartsWith(x))) return Html(last, path + " " + string.Join(" ", q.Select(kv => kv.Key + "=" + kv.Value)));
-            var nf = Text("not found");
-            nf.Status = 404;
-            return nf;
+            var notFound = Text("not found");
+            notFound.Status = 404;
+            return notFound;
         }
 
         // ---- init, language ----
 
         static Reply Init(Dictionary<string, string> q)
         {
-            if (q.A("Key") == "") return Error("Key is empty");
+            if (q.Arg("Key") == "") return Error("Key is empty");
             string token = NewToken();
             return Xml(new XElement("Init",
                 new XElement("Token", new XAttribute("Id", token)),
@@ -238,14 +238,14 @@ namespace Stubs.Server
 
         static Reply SignIn(Dictionary<string, string> q)
         {
-            if (!users.TryGetValue(q.A("account"), out User u) || u.Password == "" || u.Password != q.A("password"))
+            if (!users.TryGetValue(q.Arg("account"), out User u) || u.Password == "" || u.Password != q.Arg("password"))
                 return Error("Wrong account or password");
-            return Xml(UserXml(u, Session(q.A("token"), u)));
+            return Xml(UserXml(u, Session(q.Arg("token"), u)));
         }
 
         static Reply Register(Dictionary<string, string> q)
         {
-            string account = q.A("account"), password = q.A("password");
+            string account = q.Arg("account"), password = q.Arg("password");
             if (account == "" || password == "") return Error("Account and password are required");
             if (users.ContainsKey(account)) return Error("Account already exists");
             User u = NewUser(account, password);
@@ -280,14 +280,14 @@ namespace Stubs.Server
 
         static Reply PhoneSignUp(Dictionary<string, string> q)
         {
-            string phone = q.A("phonenumber");
-            if (phone == "" || !Codes.TryGetValue(phone, out string code) || code != q.A("code")) return Error("Wrong code");
+            string phone = q.Arg("phonenumber");
+            if (phone == "" || !Codes.TryGetValue(phone, out string code) || code != q.Arg("code")) return Error("Wrong code");
             Codes.Remove(phone);
             if (!users.TryGetValue(phone, out User u)) { u = NewUser(phone, ""); u.Phone = phone; }
-            return Xml(UserXml(u, Session(q.A("token"), u)));
+            return Xml(UserXml(u, Session(q.Arg("token"), u)));
         }
 
-        static string Target(Dictionary<string, string> q) => q.A("email", "tel", "phone", "phonenumber", "mobile", "account");
+        static string Target(Dictionary<string, string> q) => q.Arg("email", "tel", "phone", "phonenumber", "mobile", "account");
 
         static Reply SendCode(string target)
         {
@@ -299,9 +299,9 @@ namespace Stubs.Server
         static Reply Bind(Dictionary<string, string> q, bool email)
         {
             string target = Target(q);
-            if (target == "" || !Codes.TryGetValue(target, out string code) || code != q.A("code")) return Result(false);
+            if (target == "" || !Codes.TryGetValue(target, out string code) || code != q.Arg("code")) return Result(false);
             Codes.Remove(target);
-            if (sessions.TryGetValue(q.A("token"), out string account) && users.TryGetValue(account, out User u))
+            if (sessions.TryGetValue(q.Arg("token"), out string account) && users.TryGetValue(account, out User u))
             {
                 if (email) u.Email = target; else u.Phone = target;
             }
@@ -369,7 +369,7 @@ namespace Stubs.Server
             return n > 0 ? Xml(new XElement("Asset", new XAttribute("Id", id), new XElement("result", "success"))) : Error("No such asset");
         }
 
-        static string RatingKey(Dictionary<string, string> q) => q.A("appkey") + "|" + q.A("customerkey", "token");
+        static string RatingKey(Dictionary<string, string> q) => q.Arg("appkey") + "|" + q.Arg("customerkey", "token");
 
         static int RatingCount(Dictionary<string, string> q) => ratings.TryGetValue(RatingKey(q), out int n) ? n : 0;
 
@@ -387,7 +387,7 @@ namespace Stubs.Server
 
         static Reply NewOrder(string token, Dictionary<string, string> q)
         {
-            string goods = q.A("goodsKey");
+            string goods = q.Arg("goodsKey");
             if (goods == "") return Xml(new XElement("microsoft", new XElement("xmlResult", "fail"), new XElement("xmlErrorMsg", "No goods key")));
             var o = new Order { Key = "MG" + (++seq), Token = token, Goods = goods, Amount = Price, Currency = Currency, Secret = Guid.NewGuid().ToString("N") };
             orders[o.Key] = o;
@@ -395,7 +395,7 @@ namespace Stubs.Server
                 new XElement("xmlResult", "success"), new XElement("xmlErrorMsg", ""),
                 new XElement("productId", goods), new XElement("orderKey", o.Key),
                 new XElement("amount", o.Amount), new XElement("currencyCode", o.Currency),
-                new XElement("description", goods + " x " + (q.A("goodsnum") == "" ? "1" : q.A("goodsnum"))),
+                new XElement("description", goods + " x " + (q.Arg("goodsnum") == "" ? "1" : q.Arg("goodsnum"))),
                 new XElement("notifyUrl", Url + "/store/notify"), new XElement("returnUrl", Url + "/store/return/" + o.Key),
                 new XElement("msGoodsKeyJson", ""), new XElement("secretKey", o.Secret), new XElement("msAppKeyVerify", MsAppKeyVerify)));
         }
@@ -405,23 +405,23 @@ namespace Stubs.Server
         static bool SignOk(Order o, Dictionary<string, string> q)
         {
             string inner = Md5Hex(o.Secret);
-            string tail = q.A("version") == "v1" ? "" : "|" + o.Key;
+            string tail = q.Arg("version") == "v1" ? "" : "|" + o.Key;
             foreach (string i in new[] { inner, inner.ToUpperInvariant() })
             {
-                string text = "microsoft|" + o.Amount + "|" + o.Currency + "|" + q.A("transactionId") + "|" + q.A("status") + "|" + i + tail;
-                if (string.Equals(Md5Hex(text), q.A("sign"), StringComparison.OrdinalIgnoreCase)) return true;
+                string text = "microsoft|" + o.Amount + "|" + o.Currency + "|" + q.Arg("transactionId") + "|" + q.Arg("status") + "|" + i + tail;
+                if (string.Equals(Md5Hex(text), q.Arg("sign"), StringComparison.OrdinalIgnoreCase)) return true;
             }
             return false;
         }
 
         static Reply Notify(Dictionary<string, string> q)
         {
-            if (!orders.TryGetValue(q.A("orderKey"), out Order o) || !SignOk(o, q)) return Result(false);
-            o.Status = q.A("status");
+            if (!orders.TryGetValue(q.Arg("orderKey"), out Order o) || !SignOk(o, q)) return Result(false);
+            o.Status = q.Arg("status");
             if (o.Status == "Succeeded" && !o.Paid)
             {
                 o.Paid = true;
-                o.TransactionId = q.A("transactionId");
+                o.TransactionId = q.Arg("transactionId");
                 AssetsOf(o.Token).Add(new Asset { Id = (++seq).ToString(), Goods = o.Goods, Comment = o.Key });
             }
             return Result(true);
@@ -444,7 +444,7 @@ namespace Stubs.Server
 
         static Reply Verify(Dictionary<string, string> q)
         {
-            if (!orders.TryGetValue(q.A("order_key"), out Order o) || !tickets.Contains(q.A("access_token")) || q.A("ms_store_id_secret") == "")
+            if (!orders.TryGetValue(q.Arg("order_key"), out Order o) || !tickets.Contains(q.Arg("access_token")) || q.Arg("ms_store_id_secret") == "")
                 return Json(new { code = "1", data = "" });
             if (o.TransactionId == null) o.TransactionId = Guid.NewGuid().ToString();
             return Json(new { code = "0", data = new { orderId = o.TransactionId, status = o.Paid ? "Expired" : "Active" } });
@@ -456,24 +456,24 @@ namespace Stubs.Server
         {
             int i = Array.IndexOf(PlaceKeys, key);
             if (i < 0) return new XElement("AdvertPlace", new XAttribute("Code", "710"));
-            int[] d = PlaceDefs[i];
-            var x = new XElement("AdvertPlace",
-                new XAttribute("AdvertPlaceId", i + 1), new XAttribute("AdvertPlaceKey", key), new XAttribute("Type", d[0]),
-                new XAttribute("IsCloseBtn", 1), new XAttribute("Width", d[2]), new XAttribute("Height", d[3]),
+            int[] def = PlaceDefs[i];
+            var place = new XElement("AdvertPlace",
+                new XAttribute("AdvertPlaceId", i + 1), new XAttribute("AdvertPlaceKey", key), new XAttribute("Type", def[0]),
+                new XAttribute("IsCloseBtn", 1), new XAttribute("Width", def[2]), new XAttribute("Height", def[3]),
                 new XAttribute("RefreshTime", 20), new XAttribute("StopFlag", 0));
-            for (int n = 1; n <= (d[0] == 3 ? 2 : 1); n++)
+            for (int n = 1; n <= (def[0] == 3 ? 2 : 1); n++)
             {
-                string ak = key + n;
-                int rt = onlyPic ? 1 : d[1];
-                string source = rt == 1 ? Url + "/img/" + ak + ".png?w=" + d[2] + "&h=" + d[3] : rt == 2 ? Url + "/page/" + ak : Url + "/video/" + ak + ".mp4";
-                x.Add(new XElement("Advert",
-                    new XAttribute("Id", (i + 1) * 10 + n), new XAttribute("Key", ak), new XAttribute("Source", source),
-                    new XAttribute("ResourceType", rt), new XAttribute("Method", 1), new XAttribute("Link", Url + "/page/landing-" + ak),
+                string advertKey = key + n;
+                int resourceType = onlyPic ? 1 : def[1];
+                string source = resourceType == 1 ? Url + "/img/" + advertKey + ".png?w=" + def[2] + "&h=" + def[3] : resourceType == 2 ? Url + "/page/" + advertKey : Url + "/video/" + advertKey + ".mp4";
+                place.Add(new XElement("Advert",
+                    new XAttribute("Id", (i + 1) * 10 + n), new XAttribute("Key", advertKey), new XAttribute("Source", source),
+                    new XAttribute("ResourceType", resourceType), new XAttribute("Method", 1), new XAttribute("Link", Url + "/page/landing-" + advertKey),
                     new XAttribute("MarketIdType", ""), new XAttribute("MarketWebUrl", ""), new XAttribute("MarketStoreUrl", ""),
-                    new XAttribute("MarketId", ""), new XAttribute("IsForce", 0), new XAttribute("VideoTime", rt == 3 ? 15 : 0),
-                    new XAttribute("AdvertResourceId", "res-" + ak), new XAttribute("pfnName", Pfn(ak))));
+                    new XAttribute("MarketId", ""), new XAttribute("IsForce", 0), new XAttribute("VideoTime", resourceType == 3 ? 15 : 0),
+                    new XAttribute("AdvertResourceId", "res-" + advertKey), new XAttribute("pfnName", Pfn(advertKey))));
             }
-            return x;
+            return place;
         }
 
         static string Pfn(string advertKey) => "Example." + advertKey + "_8wekyb3d8bbwe";
