@@ -413,7 +413,7 @@ namespace DallaRex.Controls
         /// rotation starts only from the image or web load handlers, so video adverts are never
         /// refreshed.
         /// </summary>
-        private async void CountdownToRefresh()
+        private async void CountdownToRotation()
         {
             while (this.rotationTime > 0 && !this.IsDisposed)
             {
@@ -469,9 +469,9 @@ namespace DallaRex.Controls
 
         private void Rotation()
         {
-            Thread refreshThread = new Thread(new ThreadStart(CountdownToRefresh));
-            refreshThread.IsBackground = true;
-            refreshThread.Start();
+            Thread rotationThread = new Thread(new ThreadStart(CountdownToRotation));
+            rotationThread.IsBackground = true;
+            rotationThread.Start();
         }
 
         private void Control_Resize(object sender, EventArgs e)

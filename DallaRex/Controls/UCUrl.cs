@@ -31,7 +31,7 @@ namespace DallaRex.Controls
 
         private int Couplet;
 
-        private int dcc = 5;
+        private int secondsToSkip = 5;
 
         private Advertplace advertplace;
 
@@ -95,7 +95,7 @@ namespace DallaRex.Controls
             // Types 4 and 5 replace this advert size with the full client size below.
             this.Width = this.width;
             this.Height = this.height;
-            UpdateLocation();
+            SetLocation();
             picClose.Visible = advertplace.IsCloseBtn == 1 ? true : false;
             // 全屏
             if (this.type == 4)
@@ -114,7 +114,7 @@ namespace DallaRex.Controls
                 ControlLocation(panel, lblSkipChina);
                 lblSkipEng.Visible = false;
                 ControlLocation(panel, lblSkipEng);
-                lblCountDown.Text = dcc + "s";
+                lblCountDown.Text = secondsToSkip + "s";
                 // The label fills the panel, so MiddleCenter centres the countdown within the
                 // panel.
                 lblCountDown.Size = this.panel.Size;
@@ -123,9 +123,9 @@ namespace DallaRex.Controls
                 // top. At width 1920 and scaling 1.5 it sits at (1665, 45).
                 this.panel.Location = new Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
                 // A background thread does not keep the process alive on exit.
-                Thread t_countdowm = new Thread(SkipCountdown);
-                t_countdowm.IsBackground = true;
-                t_countdowm.Start();
+                Thread countdownThread = new Thread(CountdownToSkip);
+                countdownThread.IsBackground = true;
+                countdownThread.Start();
             }
             else if (this.type == 5)
             {
@@ -137,13 +137,13 @@ namespace DallaRex.Controls
                 ControlLocation(panel, lblSkipChina);
                 lblSkipEng.Visible = false;
                 ControlLocation(panel, lblSkipEng);
-                lblCountDown.Text = dcc + "s";
+                lblCountDown.Text = secondsToSkip + "s";
                 lblCountDown.Size = this.panel.Size;
                 lblCountDown.TextAlign = ContentAlignment.MiddleCenter;
                 this.panel.Location = new Point(this.Size.Width - (int)(170 * WinScaling), (int)(30 * WinScaling));
-                Thread t_countdowm = new Thread(SkipCountdown);
-                t_countdowm.IsBackground = true;
-                t_countdowm.Start();
+                Thread countdownThread = new Thread(CountdownToSkip);
+                countdownThread.IsBackground = true;
+                countdownThread.Start();
             }
             else
             {
@@ -168,22 +168,22 @@ namespace DallaRex.Controls
         /// <summary>
         /// 倒计时
         /// </summary>
-        private void SkipCountdown()
+        private void CountdownToSkip()
         {
-            // dcc starts at 5, so the label reads 4s, 3s, 2s, 1s, 0s one second apart. The skip
+            // secondsToSkip starts at 5, so the label reads 4s, 3s, 2s, 1s, 0s one second apart. The skip
             // label appears only after that, in Chinese when the language contains "zh" and in
             // English otherwise. The labels are changed on the UI thread; an advert closed
             // meanwhile ends the countdown.
-            while (dcc > 0)
+            while (secondsToSkip > 0)
             {
-                dcc--;
+                secondsToSkip--;
                 Thread.Sleep(1000);
                 try
                 {
                     this.Invoke(new Action(() =>
                     {
-                        lblCountDown.Text = dcc + "s";
-                        if (dcc == 0)
+                        lblCountDown.Text = secondsToSkip + "s";
+                        if (secondsToSkip == 0)
                         {
                             CountdownFunction();
                             lblCountDown.Visible = false;
@@ -221,7 +221,7 @@ namespace DallaRex.Controls
         /// <summary>
         /// 轮播倒计时
         /// </summary>
-        private async void RotationCountdown()
+        private async void CountdownToRotation()
         {
             // Each tick sleeps one second. At zero the place is reloaded by key; the right-hand
             // couplet (Couplet 2) takes Advert2 and every other case takes Advert1.
@@ -270,15 +270,15 @@ namespace DallaRex.Controls
         /// </summary>
         private void Rotation()
         {
-            Thread t_countdowm = new Thread(RotationCountdown);
-            t_countdowm.IsBackground = true;
-            t_countdowm.Start();
+            Thread rotationThread = new Thread(CountdownToRotation);
+            rotationThread.IsBackground = true;
+            rotationThread.Start();
         }
 
         /// <summary>
         /// 设置位置
         /// </summary>
-        private void UpdateLocation()
+        private void SetLocation()
         {
             // A zero offset means "use the default placement", so an explicit position of 0 cannot
             // be requested. For example, a 1280-wide client with a 300-wide advert gives x = (1280
@@ -404,7 +404,7 @@ namespace DallaRex.Controls
         /// <param name="e"></param>
         private void Control_Resize(object sender, EventArgs e)
         {
-            UpdateLocation();
+            SetLocation();
         }
 
         private void picClose_Click(object sender, EventArgs e)
@@ -442,7 +442,7 @@ namespace DallaRex.Controls
             {
                 AdvertService.showAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId);
                 // RefreshTime is counted in one-second ticks. If it is zero or negative,
-                // RotationCountdown exits at once and the advert never rotates.
+                // CountdownToRotation exits at once and the advert never rotates.
                 rotationTime = advertplace.RefreshTime;
                 Rotation();
             }

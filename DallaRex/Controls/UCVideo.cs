@@ -166,7 +166,7 @@ namespace DallaRex.Controls
                 this.Invoke(countdown);
             }
         }
-        private async void CountdownToRefresh()
+        private async void CountdownToRotation()
         {
             while (rotationTime > 0)
             {
@@ -202,7 +202,7 @@ namespace DallaRex.Controls
         }
         private void Rotation()
         {
-            new Thread(new ThreadStart(this.CountdownToRefresh)) { IsBackground = true }.Start();
+            new Thread(new ThreadStart(this.CountdownToRotation)) { IsBackground = true }.Start();
         }
 
         /// <summary>

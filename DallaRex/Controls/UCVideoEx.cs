@@ -51,7 +51,7 @@ namespace DallaRex.Controls
         /// Seconds left before the skip label appears; it counts down once from 10, so the skip is
         /// offered after ten seconds.
         /// </summary>
-        private int skipSecondsLeft = 10;
+        private int secondsToSkip = 10;
 
         private delegate void Countdown();
 
@@ -114,7 +114,7 @@ namespace DallaRex.Controls
         }
 
         /// <summary>
-        /// The ad size is set before getLocation so its centring sums use this advert's width and
+        /// The ad size is set before SetLocation so its centring sums use this advert's width and
         /// height.
         /// </summary>
         private void UCVideoEx_Load(object sender, EventArgs e)
@@ -123,9 +123,9 @@ namespace DallaRex.Controls
             this.Height = this.AdHeight;
             if (this.control != null)
             {
-                // For type 4, getLocation already sizes this control to the host and centres the
+                // For type 4, SetLocation already sizes this control to the host and centres the
                 // player; the lines below then set the same result from the captured size.
-                this.getLocation();
+                this.SetLocation();
             }
             this.picClose.Visible = (this.advertplace.IsCloseBtn == 1);
             if (this.AdType == 4)
@@ -143,7 +143,7 @@ namespace DallaRex.Controls
                 // skip label is their only way out.
                 this.picClose.Visible = false;
                 this.lblSkipEng.Visible = false;
-                this.lblCountDown.Text = this.skipSecondsLeft + "s";
+                this.lblCountDown.Text = this.secondsToSkip + "s";
                 Thread thread = new Thread(new ThreadStart(this.CountdownToSkip))
                 {
                     IsBackground = true
@@ -157,7 +157,7 @@ namespace DallaRex.Controls
                 this.panelSkip.Visible = true;
                 this.picClose.Visible = false;
                 this.lblSkipEng.Visible = false;
-                this.lblCountDown.Text = this.skipSecondsLeft + "s";
+                this.lblCountDown.Text = this.secondsToSkip + "s";
                 Thread thread = new Thread(new ThreadStart(this.CountdownToSkip))
                 {
                     IsBackground = true
@@ -187,9 +187,9 @@ namespace DallaRex.Controls
 
         private void CountdownToSkip()
         {
-            while (this.skipSecondsLeft > 0)
+            while (this.secondsToSkip > 0)
             {
-                this.skipSecondsLeft--;
+                this.secondsToSkip--;
                 Thread.Sleep(1000);
                 // The labels are changed on the UI thread; an advert closed meanwhile ends the
                 // countdown.
@@ -197,10 +197,10 @@ namespace DallaRex.Controls
                 {
                     base.Invoke(new Action(() =>
                     {
-                        this.lblCountDown.Text = this.skipSecondsLeft + "s";
+                        this.lblCountDown.Text = this.secondsToSkip + "s";
                         // At zero the countdown text is replaced by the skip label, shown in
                         // Chinese when the language contains "zh".
-                        if (this.skipSecondsLeft == 0)
+                        if (this.secondsToSkip == 0)
                         {
                             if (ApplicationManager.Language.Contains("zh"))
                             {
@@ -281,7 +281,7 @@ namespace DallaRex.Controls
         /// A left or top of 0 in the client info means "use the default position", so an explicit 0
         /// cannot be requested. The live host size is read so a resize places against the new size.
         /// </summary>
-        private void getLocation()
+        private void SetLocation()
         {
             int hostWidth = this.ClientRectangleWidth;
             int hostHeight = this.ClientRectangleHeight;
@@ -402,7 +402,7 @@ namespace DallaRex.Controls
 
         private void Control_Resize(object sender, EventArgs e)
         {
-            this.getLocation();
+            this.SetLocation();
         }
 
         private void picClose_Click(object sender, EventArgs e)

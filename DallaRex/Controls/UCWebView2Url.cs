@@ -23,7 +23,7 @@ namespace DallaRex.Controls
         /// Seconds left before a full-screen ad can be skipped. The countdown thread counts it down
         /// to 0 and never resets it, so the countdown runs only once per instance.
         /// </summary>
-        int dcc = 5;
+        int secondsToSkip = 5;
         Control control;
         int ClientRectangleWidth;
         int ClientRectangleHeight;
@@ -49,7 +49,7 @@ namespace DallaRex.Controls
 
         /// <summary>
         /// When there is no host control, the parent size comes from adInfo instead. A position of
-        /// 0 in adInfo means "use the default placement" in UpdateLocation.
+        /// 0 in adInfo means "use the default placement" in SetLocation.
         /// </summary>
         public UCWebView2Url(Control _control, Advertplace _advertplace, Advert _advert, int _couplet,AdvertClientInfo adInfo)
         {
@@ -89,7 +89,7 @@ namespace DallaRex.Controls
 
             if (control!=null)
             {
-                UpdateLocation();
+                SetLocation();
             }
             
             this.picClose.Visible = advertplace.IsCloseBtn==1 ? true : false;
@@ -106,8 +106,8 @@ namespace DallaRex.Controls
                 ControlLocation(this, this.webView21);
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
-                lblCountDown.Text = dcc.ToString() + "s";
-                Thread t = new Thread(SkipCountdown);
+                lblCountDown.Text = secondsToSkip.ToString() + "s";
+                Thread t = new Thread(CountdownToSkip);
                 t.IsBackground = true;
                 t.Start();
             }
@@ -116,8 +116,8 @@ namespace DallaRex.Controls
                 this.Size = new Size(ClientRectangleWidth, ClientRectangleHeight);
                 picClose.Visible = false;
                 lblSkipEng.Visible = false;
-                lblCountDown.Text = dcc.ToString() + "s";
-                Thread t = new Thread(SkipCountdown);
+                lblCountDown.Text = secondsToSkip.ToString() + "s";
+                Thread t = new Thread(CountdownToSkip);
                 t.IsBackground = true;
                 t.Start();
             }
@@ -224,23 +224,23 @@ namespace DallaRex.Controls
             control2.Location = new Point((control1.Width - control2.Width) / 2, (control1.Height - control2.Height) / 2);
         }
 
-        private void SkipCountdown()
+        private void CountdownToSkip()
         {
            
             // Runs on a background thread. After each second the label shows the remaining count,
             // so "4s" appears one second after "5s". At 0 the counter hides and the skip label
             // shows. The labels are changed on the UI thread; an ad closed meanwhile ends the
             // countdown.
-            while (this.dcc > 0)
+            while (this.secondsToSkip > 0)
             {
-                dcc--;
+                secondsToSkip--;
                 Thread.Sleep(1000);
                 try
                 {
                     this.Invoke(new Action(() =>
                     {
-                        this.lblCountDown.Text = dcc.ToString() + "s";             
-                        if (dcc == 0)
+                        this.lblCountDown.Text = secondsToSkip.ToString() + "s";             
+                        if (secondsToSkip == 0)
                         {
                             // Chinese UI languages get their own skip text, with a smaller font
                             // and a shifted position.
@@ -276,7 +276,7 @@ namespace DallaRex.Controls
         }
         
        
-        private async void RotationCountdown()
+        private async void CountdownToRotation()
         {
             // Ticks once per second. At 0 it reloads the place without cache. Couplet 2 takes
             // Advert2, and everything else takes Advert1.
@@ -326,7 +326,7 @@ namespace DallaRex.Controls
         private void Rotation()
         {
             // As a background thread, it does not keep the process alive at exit.
-            Thread t = new Thread(RotationCountdown);
+            Thread t = new Thread(CountdownToRotation);
             t.IsBackground = true;
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
@@ -338,7 +338,7 @@ namespace DallaRex.Controls
         /// so an explicit 0 position cannot be requested. Margins are 10 pixels scaled by
         /// WinScaling, for example 15 at 1.5.
         /// </summary>
-        private void UpdateLocation()
+        private void SetLocation()
         {
           
                 
@@ -457,7 +457,7 @@ namespace DallaRex.Controls
   
         private void Control_Resize(object sender,EventArgs e)
         {
-            UpdateLocation();
+            SetLocation();
             ErrorLog.ErrorInfo("OpenAdvert6 Width=" + this.Width + " Height=" + this.Height);
         }
 
