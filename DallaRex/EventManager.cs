@@ -21,7 +21,7 @@ namespace DallaRex
             {
                 if (_instance ==null)
                 {
-                    lock (_obj)
+                    lock (_instanceLock)
                     {
                         if (_instance ==null)
                         {
@@ -46,6 +46,6 @@ namespace DallaRex
             }
             AssetsChanged(null, args);
         }
-        private static readonly object _obj = new object();
+        private static readonly object _instanceLock = new object();
     }
 }

@@ -23,16 +23,16 @@ namespace DallaRex
             // The message must be valid JSON. Every field is optional and missing fields stay
             // null, or 0 for playerLevel.
             JObject ob = JObject.Parse(message);
-            string c = null;
-            string g = null;
-            string cb = null;
+            string comment = null;
+            string goodsKey = null;
+            string callback = null;
             string isOnlyMsPay = null;
-            int u = 0;
+            int playerLevel = 0;
             try
             {
                 if (ob.SelectToken("comment") != null)
                 {
-                    c = ob.SelectToken("comment").ToString();
+                    comment = ob.SelectToken("comment").ToString();
                 }
             }
             catch (Exception)
@@ -43,7 +43,7 @@ namespace DallaRex
             {
                 if (ob.SelectToken("goodsKey") != null)
                 {
-                    g = ob.SelectToken("goodsKey").ToString();
+                    goodsKey = ob.SelectToken("goodsKey").ToString();
                 }
             }
             catch (Exception)
@@ -54,7 +54,7 @@ namespace DallaRex
             {
                 if (ob.SelectToken("callback") != null)
                 {
-                    cb = ob.SelectToken("callback").ToString();
+                    callback = ob.SelectToken("callback").ToString();
                 }
             }
             catch (Exception)
@@ -80,7 +80,7 @@ namespace DallaRex
                 {
                     // The cast requires playerLevel to be numeric; a non-numeric value throws an
                     // exception.
-                    u = (int)ob.SelectToken("playerLevel");
+                    playerLevel = (int)ob.SelectToken("playerLevel");
                 }
             }
             catch (Exception)
@@ -93,18 +93,18 @@ namespace DallaRex
                 isOnlyMsPay = "0";
             }
             //1.180529修改逻辑改为0是完全匹配，1是只显示小于玩家本身的档位
-            if (isOnlyMsPay == "0" && ApplicationManager.PlayerLevel != 0 && u !=0 && u < ApplicationManager.PlayerLevel)
+            if (isOnlyMsPay == "0" && ApplicationManager.PlayerLevel != 0 && playerLevel !=0 && playerLevel < ApplicationManager.PlayerLevel)
             {
                 isOnlyMsPay = "1";
             }
             if (isOnlyMsPay == "1")
             {
-                PaymentManager payMs = new PaymentManager(g,cb,c);
+                PaymentManager payMs = new PaymentManager(goodsKey,callback,comment);
                 payMs.OpenMsPay();
             }
             else
             {
-                Form frm = new FrmPay(g, c, cb,isOnlyMsPay);
+                Form frm = new FrmPay(goodsKey, comment, callback,isOnlyMsPay);
                 // Any existing MDI host is closed before a new one is created, so only one store
                 // window is open at a time.
                 FormShow.CloseMdi();
