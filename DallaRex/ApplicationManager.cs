@@ -154,8 +154,8 @@ namespace DallaRex
             {
                 // Subscribers are notified only when the age check returns 1. In the other cases
                 // the anti-addiction form stays open and takes over the flow.
-                int i = await TaskAnti(args);
-                if (i == 1)
+                int ageCheckResult = await CheckAntiAddictionAsync(args);
+                if (ageCheckResult == 1)
                 {
                     if (LoginCompleteEvents != null)
                     {
@@ -169,9 +169,9 @@ namespace DallaRex
         /// Returns 1 only when a verified age of 18 or more is reported. Returns 0 both when age
         /// information is missing and when the player is a minor.
         /// </summary>
-        private static async Task<int> TaskAnti(LoginResult args)
+        private static async Task<int> CheckAntiAddictionAsync(LoginResult args)
         {
-            int i = 0;
+            int ageCheckResult = 0;
             DallaRex.Xml.AntiAddition result = await Task.Run(() =>
             {
                 return AntiAdditionService.IfAntiAsync();
@@ -197,13 +197,13 @@ namespace DallaRex
                 }
                 else
                 {
-                    i = 1;
+                    ageCheckResult = 1;
                     // The MDI host is closed only in the adult branch. In the other branches it
                     // stays open as the parent of the anti-addiction form.
                     FormShow.CloseMdi();
                 }
             }
-            return i;
+            return ageCheckResult;
         }
         /// <summary>
         /// 登录成功事件
@@ -273,10 +273,10 @@ namespace DallaRex
             string storeBaseUrl = "https://api.store-service.example/store/";
             // The token is added directly to the URL path, so an empty Token produces just the
             // base store URL.
-            string PaymentUrl = storeBaseUrl + Token;
+            string paymentUrl = storeBaseUrl + Token;
             ErrorLog.ErrorInfo(string.Format("PaymentUrl=" + storeBaseUrl));
 
-            Form frm = new FrmWeb(PaymentUrl);
+            Form frm = new FrmWeb(paymentUrl);
             // A fresh MDI host is created before the child's parent is assigned, because frmMdi
             // must exist for MdiParent to attach to it.
             FormShow.NewMdi();
@@ -306,15 +306,15 @@ namespace DallaRex
         /// <returns></returns>
         public static bool IsOpenBubble()
         {
-            bool b = false;
+            bool isOpen = false;
             // The bubble is shown only when a user is logged in and the server flag Bubble equals
             // exactly 1.
             if (isLogin() && Bubble == 1)
             {
-                b = true;
+                isOpen = true;
             }
-            ErrorLog.ErrorInfo(string.Format("IsOpenBubble=" + b.ToString()));
-            return b;
+            ErrorLog.ErrorInfo(string.Format("IsOpenBubble=" + isOpen.ToString()));
+            return isOpen;
         }
         /// <summary>
         /// 打开社区
@@ -323,8 +323,8 @@ namespace DallaRex
         {
             // The {TOKEN} placeholder in the community URL is replaced with the current session
             // token.
-            string s = UrlInvariant.ScdUrl.Replace("{TOKEN}", Token);
-            Form frm = new FrmCommunity(s);
+            string communityUrl = UrlInvariant.ScdUrl.Replace("{TOKEN}", Token);
+            Form frm = new FrmCommunity(communityUrl);
             ErrorLog.ErrorInfo("社区url=" + UrlInvariant.ScdUrl);
             FormShow.NewMdi();
             frm.MdiParent = FormShow.frmMdi;
@@ -400,9 +400,9 @@ namespace DallaRex
             FrmBubble u = new FrmBubble();
             FormShow.RECT rectP = default(FormShow.RECT);
             FormShow.GetWindowRect(Process.GetCurrentProcess().MainWindowHandle, ref rectP);
-            // Despite its name, this value is the main window's height (Bottom minus Top). It is
+            // This value is the main window's height (Bottom minus Top). It is
             // used to centre the bubble vertically.
-            int width = rectP.Bottom - rectP.Top;
+            int windowHeight = rectP.Bottom - rectP.Top;
             int windowLeft = rectP.Left;
             int windowTop = rectP.Top;
             if (isLogin() && Bubble == 1)
@@ -412,7 +412,7 @@ namespace DallaRex
                 u.Show(mainForm);
                 if (left == 0 && top == 0)
                 {
-                    u.Top = windowTop + (width - u.Height) / 2;
+                    u.Top = windowTop + (windowHeight - u.Height) / 2;
                     u.Left = windowLeft;
                 }
                 else
@@ -538,26 +538,26 @@ namespace DallaRex
         {
             try
             {
-                bool r = false;
+                bool hasRated = false;
                 // With no token, nothing is queried, no event is raised, and the method returns
                 // false.
                 if (Token != null && Token != "")
                 {
-                    r = await RatingService.IsRatingAsync();
-                    string t = string.Empty;
-                    if (r)
+                    hasRated = await RatingService.IsRatingAsync();
+                    string payload = string.Empty;
+                    if (hasRated)
                     {
                         // The event payload has the form "flag,message", where the flag is 1 if
                         // the user has rated and 0 if not.
-                        t = "1,User has commented";
+                        payload = "1,User has commented";
                     }
                     else
                     {
-                        t = "0,The user hasn't commented yet";
+                        payload = "0,The user hasn't commented yet";
                     }
-                    FireIsRatingEvents(t);
+                    FireIsRatingEvents(payload);
                 }
-                return r;
+                return hasRated;
             }
             catch (Exception)
             {
