@@ -93,8 +93,8 @@ namespace DallaRex
         /// </summary>
         internal static bool DetectInstall(string pfnName)
         {
-            string userpath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            return Directory.Exists(string.Format("{0}\\Packages\\{1}", userpath, pfnName));
+            string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            return Directory.Exists(string.Format("{0}\\Packages\\{1}", localAppDataPath, pfnName));
         }
 
         /// <summary>
