@@ -96,7 +96,7 @@ namespace DallaRex.Controls
             this.Width = this.width;
             this.Height = this.height;
             SetLocation();
-            picClose.Visible = advertplace.IsCloseBtn == 1 ? true : false;
+            picClose.Visible = advertplace.IsCloseBtn == 1;
             // 全屏
             if (this.type == 4)
             {

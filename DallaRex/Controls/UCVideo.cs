@@ -55,7 +55,7 @@ namespace DallaRex.Controls
             SetLocation();
             // The close box shows only when IsCloseBtn is 1. Full-screen types 4 and 5 always hide
             // it below.
-            picClose.Visible = advertplace.IsCloseBtn == 1 ? true : false;
+            picClose.Visible = advertplace.IsCloseBtn == 1;
             if (type == 4)
             {
                 this.BackColor = System.Drawing.Color.Black;
@@ -405,9 +405,9 @@ namespace DallaRex.Controls
         {
             try
             {
-                var rest = await AdvertService.installStatusAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
+                var accepted = await AdvertService.installStatusAdvert(advertplace.AdvertPlaceKey, advert.AdvertKey, advert.AdvertResourceId, AdvertManager.DetectInstall(advert.pfnName));
                 // The click event fires only when the service call returns true.
-                if (rest)
+                if (accepted)
                 {
                     AdvertManager.FireClickAdvertEvents("{\"advertplaceKey\":\"" + advertplace.AdvertPlaceKey + "\",\"AdvertKey\":\"" + advert.AdvertKey + "\",\"AdvertResourceId\":\"" + advert.AdvertResourceId + "\"}");
                 }

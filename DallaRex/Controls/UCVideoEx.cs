@@ -108,7 +108,7 @@ namespace DallaRex.Controls
             this.pictureLeft1 = _adClientInfo.left;
             this.pictureTop2 = _adClientInfo.top2;
             this.pictureLeft2 = _adClientInfo.left2;
-            this.WinScaling = SetWindow.GetWinScaling(this); ;
+            this.WinScaling = SetWindow.GetWinScaling(this);
             this.Load += UCVideoEx_Load;
             ((ISupportInitialize)axWindowsMediaPlayer1).EndInit();
         }

@@ -92,7 +92,7 @@ namespace DallaRex.Controls
                 SetLocation();
             }
             
-            this.picClose.Visible = advertplace.IsCloseBtn==1 ? true : false;
+            this.picClose.Visible = advertplace.IsCloseBtn==1;
             this.panel.Visible = true;
             // Type 4 covers the whole parent on black and centres a browser of ad size. Type 5
             // covers the parent with the browser still docked to fill. Both hide close and skip

@@ -117,7 +117,6 @@ namespace DallaRex.Tools
             // This writes the shared static field, unlike GetAsync, which uses a local of the same
             // name.
             response = await GetRequest(httpRequestData);
-            XmlDocument doc = new XmlDocument();
             /* 获取错误信息提示 */
             if (response.Contains("MG - Error"))
             {
@@ -142,7 +141,7 @@ namespace DallaRex.Tools
                 string errormsgStart = "class='mgerrordetail'>";
                 string errorEnd = "</li>";
                 int errorStart = 0;
-                int errorEndPos = 0; ;
+                int errorEndPos = 0;
                 if (response.IndexOf(errorcodeStart) != -1)
                 {
                     errorStart = response.IndexOf(errorcodeStart) + errorcodeStart.Length;

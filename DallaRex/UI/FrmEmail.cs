@@ -149,7 +149,7 @@ namespace DallaRex.UI
 			LabelControl(LanguageInfo.UserAgreement, out size);
 			// If the checkbox plus equal left and right margins plus the link text won't fit the
 			// form width, the link wraps to the next line, 20 px down and indented 14 px.
-			if (cbxAgree.Width + 2 * cbxAgree.Location.X + size.Width > (float)base.Width)
+			if (cbxAgree.Width + 2 * cbxAgree.Location.X + size.Width > base.Width)
 			{
 				llbPrivacy.Location = new Point(cbxAgree.Location.X + 14, cbxAgree.Location.Y + 20);
 			}
@@ -181,7 +181,6 @@ namespace DallaRex.UI
 			SetWindow.SetWindowRegion(btnCode);
 			SetWindow.DrawLine(label3, this);
 			SetWindow.DrawLine(label4, this);
-			string token = ApplicationManager.Token;
 			panelNotice.Visible = false;
 			UserInfo.Instance.ReadLanguageXml();
 			// comboBox_SelectedIndexChanged sets IsSecondEmail and calls this method again.
@@ -295,11 +294,11 @@ namespace DallaRex.UI
 			}
 			// The available width assumes a right margin equal to the checkbox's left offset. Text
 			// wider than that gets a two-line, 40 px scaled label at the full available width.
-			int num = base.Width - llbPrivacy.Location.X - cbxAgree.Location.X;
-			if (sizeF.Width > (float)num)
+			int availableWidth = base.Width - llbPrivacy.Location.X - cbxAgree.Location.X;
+			if (sizeF.Width > availableWidth)
 			{
 				control.Height = (int)(40f * WinScaling);
-				control.Size = new Size(num, control.Height);
+				control.Size = new Size(availableWidth, control.Height);
 				return;
 			}
 			control.Height = (int)(20f * WinScaling);
@@ -360,7 +359,7 @@ namespace DallaRex.UI
 			{
 				sizeF = graphics.MeasureString(text, font);
 			}
-			if (sizeF.Width > (float)((int)(421f * WinScaling)))
+			if (sizeF.Width > (int)(421f * WinScaling))
 			{
 				control.Height = (int)(40f * WinScaling);
 			}

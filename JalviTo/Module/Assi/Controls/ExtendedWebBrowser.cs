@@ -60,7 +60,7 @@ namespace JalviTo.Module.Assi.Controls
         internal void OnBeforeNewWindow(string URL, out bool cancel)
         {
             // New windows are never cancelled.
-            cancel = false; ;
+            cancel = false;
         }
         /// <summary>
         /// Creates the events sink and connects it to the underlying ActiveX control.
