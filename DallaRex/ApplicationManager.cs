@@ -346,7 +346,7 @@ namespace DallaRex
         /// </summary>
         public static void ShowBubble(Form form, int left = 0, int top = 0)
         {
-            ucBubble1 u = new ucBubble1();
+            ucBubble1 bubble = new ucBubble1();
             if (isLogin() && Bubble == 1)
             {
                 // (0,0) means "use the default position": flush with the left edge and vertically
@@ -354,17 +354,17 @@ namespace DallaRex
                 // of this, an explicit (0,0) position cannot be requested.
                 if (left == 0 && top == 0)
                 {
-                    u.Location = new Point(0, (form.Height - u.Height) / 2);
+                    bubble.Location = new Point(0, (form.Height - bubble.Height) / 2);
                 }
                 else
                 {
-                    u.Location = new Point(left, top);
+                    bubble.Location = new Point(left, top);
                 }
-                form.Controls.Add(u);
-                u.BringToFront();
+                form.Controls.Add(bubble);
+                bubble.BringToFront();
                 // The control is added to form.Controls before Parent is set, so it is already
                 // part of the form when it is parented.
-                u.Parent = form;
+                bubble.Parent = form;
             }
         }
         /// <summary>
@@ -376,20 +376,20 @@ namespace DallaRex
             // The handle must belong to a Windows Forms Form in this process; otherwise the cast
             // fails.
             Form formMain = (Form)System.Windows.Forms.Control.FromHandle(ptr);
-            ucBubble u = new ucBubble();
+            ucBubble bubble = new ucBubble();
             if (isLogin() && Bubble == 1)
             {
                 if (left == 0 && top == 0)
                 {
-                    u.Location = new Point(0, (formMain.Height - u.Height) / 2);
+                    bubble.Location = new Point(0, (formMain.Height - bubble.Height) / 2);
                 }
                 else
                 {
-                    u.Location = new Point(left, top);
+                    bubble.Location = new Point(left, top);
                 }
-                formMain.Controls.Add(u);
-                u.BringToFront();
-                u.Parent = formMain;
+                formMain.Controls.Add(bubble);
+                bubble.BringToFront();
+                bubble.Parent = formMain;
             }
         }
         /// <summary>
@@ -397,7 +397,7 @@ namespace DallaRex
         /// </summary>
         public static void ShowBubble1(int left = 0, int top = 0)
         {
-            FrmBubble u = new FrmBubble();
+            FrmBubble bubble = new FrmBubble();
             FormShow.RECT rectP = default(FormShow.RECT);
             FormShow.GetWindowRect(Process.GetCurrentProcess().MainWindowHandle, ref rectP);
             // This value is the main window's height (Bottom minus Top). It is
@@ -409,17 +409,17 @@ namespace DallaRex
             {
                 // The form is first shown owned by mainForm and only then positioned, so the
                 // computed coordinates are applied to the visible form.
-                u.Show(mainForm);
+                bubble.Show(mainForm);
                 if (left == 0 && top == 0)
                 {
-                    u.Top = windowTop + (windowHeight - u.Height) / 2;
-                    u.Left = windowLeft;
+                    bubble.Top = windowTop + (windowHeight - bubble.Height) / 2;
+                    bubble.Left = windowLeft;
                 }
                 else
                 {
-                    u.Location = new Point(left, top);
+                    bubble.Location = new Point(left, top);
                 }
-                u.Show();
+                bubble.Show();
             }
         }
         /// <summary>
