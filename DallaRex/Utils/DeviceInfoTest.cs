@@ -71,14 +71,14 @@ namespace DallaRex.Utils
 
         private string GetMotherBoardID()
         {
-            string dEVICE_ID_OBJECT_NAME = "";
+            string boardId = "";
             try
             {
                 var mc = new ManagementClass("Win32_BaseBoard");
                 ManagementObjectCollection moc = mc.GetInstances();
                 foreach (ManagementObject mo in moc)
                 {
-                    dEVICE_ID_OBJECT_NAME = mo.Properties["SerialNumber"].Value.ToString();
+                    boardId = mo.Properties["SerialNumber"].Value.ToString();
                     break;
                 }
             }
@@ -86,16 +86,16 @@ namespace DallaRex.Utils
             {
                 // A missing property or null Value throws and lands here, so an absent serial
                 // yields "unknown". An empty instance collection yields "".
-                dEVICE_ID_OBJECT_NAME = "unknown";
+                boardId = "unknown";
             }
             // Each hardware helper writes its value to the error log on every call.
-            ErrorLog.ErrorInfo(string.Format("BoardID=" + dEVICE_ID_OBJECT_NAME));
-            return dEVICE_ID_OBJECT_NAME;
+            ErrorLog.ErrorInfo(string.Format("BoardID=" + boardId));
+            return boardId;
         }
 
         private string getBiosSerial()
         {
-            string dEVICE_ID_OBJECT_NAME = "";
+            string biosSerial = "";
             try
             {
                 var mc = new ManagementClass("Win32_BIOS");
@@ -103,15 +103,15 @@ namespace DallaRex.Utils
                 // The last BIOS instance enumerated wins.
                 foreach (ManagementObject mo in moc)
                 {
-                    dEVICE_ID_OBJECT_NAME = mo.Properties["SerialNumber"].Value.ToString();
+                    biosSerial = mo.Properties["SerialNumber"].Value.ToString();
                 }
             }
             catch
             {
-                dEVICE_ID_OBJECT_NAME = "unknown";
+                biosSerial = "unknown";
             }
-            ErrorLog.ErrorInfo(string.Format("BIOS=" + dEVICE_ID_OBJECT_NAME));
-            return dEVICE_ID_OBJECT_NAME;
+            ErrorLog.ErrorInfo(string.Format("BIOS=" + biosSerial));
+            return biosSerial;
         }
 
         /// <summary>
@@ -143,23 +143,23 @@ namespace DallaRex.Utils
         // 获取硬盘ID。
         private string GetDiskDriveID()
         {
-            string dEVICE_ID_OBJECT_NAME = "";
+            string diskDriveId = "";
             try
             {
                 var mc = new ManagementClass("Win32_DiskDrive");
                 ManagementObjectCollection moc = mc.GetInstances();
                 foreach (ManagementObject mo in moc)
                 {
-                    dEVICE_ID_OBJECT_NAME = mo.Properties["SerialNumber"].Value.ToString();
+                    diskDriveId = mo.Properties["SerialNumber"].Value.ToString();
                     break;
                 }
             }
             catch
             {
-                dEVICE_ID_OBJECT_NAME = "unknown";
+                diskDriveId = "unknown";
             }
-            ErrorLog.ErrorInfo(string.Format("DiskDriveID=" + dEVICE_ID_OBJECT_NAME));
-            return dEVICE_ID_OBJECT_NAME;
+            ErrorLog.ErrorInfo(string.Format("DiskDriveID=" + diskDriveId));
+            return diskDriveId;
         }
 
         #region 获取Mac地址
@@ -169,7 +169,7 @@ namespace DallaRex.Utils
         /// <returns></returns>
         private string GetMacAddress()
         {
-            string dEVICE_ID_OBJECT_NAME = "";
+            string macAddress = "";
             try
             {
                 ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
@@ -185,9 +185,9 @@ namespace DallaRex.Utils
                         string address = ((string[])mo["IPAddress"])[0];
                         if (address.Contains("192.168."))
                         {
-                            dEVICE_ID_OBJECT_NAME = mo["MacAddress"].ToString();
+                            macAddress = mo["MacAddress"].ToString();
                             // Example: "00:1A:2B:3C:4D:5E" becomes "00-1A-2B-3C-4D-5E".
-                            dEVICE_ID_OBJECT_NAME = dEVICE_ID_OBJECT_NAME.Replace(':', '-');
+                            macAddress = macAddress.Replace(':', '-');
                             break;
                         }
                     }
@@ -195,10 +195,10 @@ namespace DallaRex.Utils
             }
             catch
             {
-                dEVICE_ID_OBJECT_NAME = "unknow";
+                macAddress = "unknow";
             }
-            ErrorLog.ErrorInfo(string.Format("MacAddress=" + dEVICE_ID_OBJECT_NAME));
-            return dEVICE_ID_OBJECT_NAME;
+            ErrorLog.ErrorInfo(string.Format("MacAddress=" + macAddress));
+            return macAddress;
         }
         #endregion
 
@@ -301,8 +301,7 @@ namespace DallaRex.Utils
                     var buffer = systemIdentificationInfo.Id;
                     // This is the same publisher ID buffer as PublisherId2 to PublisherId4, only
                     // encoded as Base64.
-                    var publisherId = CryptographicBuffer.EncodeToBase64String(systemIdentificationInfo.Id);
-                    result = publisherId;
+                    result = CryptographicBuffer.EncodeToBase64String(systemIdentificationInfo.Id);
                 }
                 catch (Exception e) { }
                 return result;
