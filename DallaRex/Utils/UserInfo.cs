@@ -69,8 +69,8 @@ namespace DallaRex.Utils
 
                 Account = xmlElem.GetAttribute("Account");
 
-                byte[] asciiBytes = Convert.FromBase64String(xmlElem.GetAttribute("Password"));
-                Password = Encoding.UTF8.GetString(asciiBytes);
+                byte[] passwordBytes = Convert.FromBase64String(xmlElem.GetAttribute("Password"));
+                Password = Encoding.UTF8.GetString(passwordBytes);
 
 
                 BindPhone = xmlElem.GetAttribute("BindPhone");
@@ -116,18 +116,18 @@ namespace DallaRex.Utils
             doc.InsertBefore(dec, root);
 
             //创建子节点
-            XmlElement node1 = doc.CreateElement("User");
+            XmlElement userElement = doc.CreateElement("User");
 
-            node1.SetAttribute("Account", Account);
+            userElement.SetAttribute("Account", Account);
 
-            node1.SetAttribute("Password", passwordBase64);
+            userElement.SetAttribute("Password", passwordBase64);
 
-            node1.SetAttribute("BindPhone", BindPhone);
+            userElement.SetAttribute("BindPhone", BindPhone);
 
-            node1.SetAttribute("BindEmail", BindEmail);
+            userElement.SetAttribute("BindEmail", BindEmail);
 
 
-            doc.AppendChild(node1);
+            doc.AppendChild(userElement);
 
             // 创建此文本对象参数是xml的文档名.xml
             doc.Save(path);
@@ -182,13 +182,13 @@ namespace DallaRex.Utils
             doc.InsertBefore(dec, root);
 
             //创建子节点
-            XmlElement node1 = doc.CreateElement("Language");
+            XmlElement languageElement = doc.CreateElement("Language");
 
-            node1.SetAttribute("ChooseLanguage", ChooseLanguage);
+            languageElement.SetAttribute("ChooseLanguage", ChooseLanguage);
 
         
 
-            doc.AppendChild(node1);
+            doc.AppendChild(languageElement);
 
             // 创建此文本对象参数是xml的文档名.xml
             doc.Save(pathLanguage);
