@@ -19,7 +19,7 @@ namespace DallaRex.Utils{
             public string Icon { get; set; }
         }
 
-        private class Language
+        private class LoginWaysResponse
         {
             public string Message { get; set; }
             public string Code { get; set; }
@@ -48,36 +48,36 @@ namespace DallaRex.Utils{
         public static void GetThirdWay(Control control)
         {
             string jsonStr = HttpXmlRequest.response;
-            Language myLanguage = JsonConvert.DeserializeObject<Language>(jsonStr);
-            wayCount = myLanguage.Data.Count;
+            LoginWaysResponse waysResponse = JsonConvert.DeserializeObject<LoginWaysResponse>(jsonStr);
+            wayCount = waysResponse.Data.Count;
             if (wayCount == 0)
                 return;
 
             picBoxWay = new List<PictureBox>(wayCount);
-            int X = (control.Width-wayCount*50-(wayCount-1)*30)/2;
+            int startX = (control.Width-wayCount*50-(wayCount-1)*30)/2;
             ways = new List<ThirdLoginWay>();
             for (int i = 0; i < wayCount; i++)
             {
-                ThirdLoginWay one = new ThirdLoginWay();
-                string oneWay =myLanguage.Data[i].Id;
+                ThirdLoginWay way = new ThirdLoginWay();
+                string wayId =waysResponse.Data[i].Id;
 
 
-                if(oneWay.Contains("_")){
-                oneWay = oneWay.Substring(0, oneWay.IndexOf("_"));
-                 one.Id = oneWay;
+                if(wayId.Contains("_")){
+                wayId = wayId.Substring(0, wayId.IndexOf("_"));
+                 way.Id = wayId;
 
                 }
                 else
                 {
-                     one.Id = myLanguage.Data[i].Id;
+                     way.Id = waysResponse.Data[i].Id;
                 }
 
-                one.Width = myLanguage.Data[i].Width;
-                one.Height = myLanguage.Data[i].Height;
-                one.Icon = myLanguage.Data[i].Icon;
-                ways.Add(one);
+                way.Width = waysResponse.Data[i].Width;
+                way.Height = waysResponse.Data[i].Height;
+                way.Icon = waysResponse.Data[i].Icon;
+                ways.Add(way);
                 PictureBox pic = new PictureBox()
-                { Visible=true,Name="pic"+i,Size= new Size(50, 50), Location = new Point(X + (80 * i), 20) ,SizeMode=PictureBoxSizeMode.StretchImage};
+                { Visible=true,Name="pic"+i,Size= new Size(50, 50), Location = new Point(startX + (80 * i), 20) ,SizeMode=PictureBoxSizeMode.StretchImage};
                 picBoxWay.Add(pic);
                 control.Controls.Add(pic);
                 pic.Click += new EventHandler(pictureBoxClick);
