@@ -89,7 +89,6 @@ namespace DallaRex.Controls
             this.control = _control;
             if (_control != null)
             {
-                this.control = _control;
                 this.ClientRectangleWidth = _control.ClientRectangle.Width;
                 this.ClientRectangleHeight = _control.ClientRectangle.Height;
             }

@@ -146,7 +146,7 @@ namespace DallaRex.UI
 			cbxAgree.Text = LanguageInfo.SignUpClause;
 			llbPrivacy.Text = LanguageInfo.UserAgreement;
 			SizeF size = default(SizeF);
-			LabelControl(LanguageInfo.UserAgreement, out size);
+			MeasureLabelText(LanguageInfo.UserAgreement, out size);
 			// If the checkbox plus equal left and right margins plus the link text won't fit the
 			// form width, the link wraps to the next line, 20 px down and indented 14 px.
 			if (cbxAgree.Width + 2 * cbxAgree.Location.X + size.Width > base.Width)
@@ -274,7 +274,7 @@ namespace DallaRex.UI
 			}
 		}
 
-		private void LabelControl(string text, out SizeF size)
+		private void MeasureLabelText(string text, out SizeF size)
 		{
 			size = default(SizeF);
 			using (Graphics graphics = CreateGraphics())

@@ -55,19 +55,19 @@ namespace DallaRex.Utils
                 {
                     if (File.Exists(strPath))
                     {
-                        using (StreamWriter mySw = File.AppendText(strPath))
+                        using (StreamWriter writer = File.AppendText(strPath))
                         {
                             // WriteLine adds a line break after the "\n" already in msg, so
                             // entries are separated by a blank line.
-                            mySw.WriteLine(msg.ToString());
+                            writer.WriteLine(msg);
                         }
                     }
                     else
                     {
-                        using (StreamWriter mySw = new StreamWriter(strPath))
+                        using (StreamWriter writer = new StreamWriter(strPath))
                         {
-                            mySw.WriteLine(msg.ToString());
-                            mySw.Flush();
+                            writer.WriteLine(msg);
+                            writer.Flush();
                         }
                     }
                 }
